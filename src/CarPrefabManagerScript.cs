@@ -1,0 +1,523 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+[Serializable]
+public class CarPrefabManagerScript : MonoBehaviour
+{
+	private List<GameObject> ListOfCarPrefabs = new List<GameObject>();
+
+	private List<GameObject> ListOfNotActiveCarPrefabs = new List<GameObject>();
+
+	private List<float> ListOfLanes = new List<float>();
+
+	private GameObject CarScriptGameObject;
+
+	private CarScript CarScriptComponent;
+
+	private float AmountOfCarPrefabs;
+
+	public GameObject Crusier;
+
+	public GameObject Crusier2;
+
+	public GameObject Lightning;
+
+	public GameObject Lightning2;
+
+	public GameObject Lightning3;
+
+	public GameObject Panther;
+
+	public GameObject Raptor;
+
+	public GameObject Limo;
+
+	public GameObject Thunderbolt;
+
+	private GameObject InstantiatedCrusier;
+
+	private GameObject InstantiatedCrusier2;
+
+	private GameObject InstantiatedLightning;
+
+	private GameObject InstantiatedLightning2;
+
+	private GameObject InstantiatedLightning3;
+
+	private GameObject InstantiatedPanther;
+
+	private GameObject InstantiatedRaptor;
+
+	private GameObject InstantiatedLimo;
+
+	private GameObject InstantiatedThunderbolt;
+
+	private CarPrefabScript CrusierScript;
+
+	private CarPrefabScript Crusier2Script;
+
+	private CarPrefabScript LightningScript;
+
+	private CarPrefabScript Lightning2Script;
+
+	private CarPrefabScript Lightning3Script;
+
+	private CarPrefabScript PantherScript;
+
+	private CarPrefabScript RaptorScript;
+
+	private CarPrefabScript LimoScript;
+
+	private CarPrefabScript ThunderboltScript;
+
+	private int RandomIndex;
+
+	private GameObject ChosenCarPrefab;
+
+	private int ChosenLaneIndex;
+
+	private int ActivationDistance;
+
+	private float PassingCloseDistance;
+
+	private float DistanceToCar;
+
+	private int DistanceAfterComputerCarsDisappear;
+
+	private List<GameObject> ListOfActiveCarPrefabs = new List<GameObject>();
+
+	private float MinDistanceToOtherCar;
+
+	private int ActivatingInterval;
+
+	private float LaneChangingWaitingTimeMin;
+
+	private float LaneChangingWaitingTimeMax;
+
+	private float PreviousTimePointWhenInstantiated;
+
+	private int Level;
+
+	public virtual void Start()
+	{
+		// ChosenCar must be one of these three names, each matching a scene object with a
+		// CarScript. Otherwise both references stay null, and Update reads them every frame.
+		if (CarManagerScript.ChosenCar == "Challenger")
+		{
+			CarScriptGameObject = GameObject.Find("Challenger");
+			CarScriptComponent = (CarScript)GameObject.Find("Challenger").GetComponent(typeof(CarScript));
+		}
+		else if (CarManagerScript.ChosenCar == "Charger")
+		{
+			CarScriptGameObject = GameObject.Find("Charger");
+			CarScriptComponent = (CarScript)GameObject.Find("Charger").GetComponent(typeof(CarScript));
+		}
+		else if (CarManagerScript.ChosenCar == "Salamander")
+		{
+			CarScriptGameObject = GameObject.Find("Salamander");
+			CarScriptComponent = (CarScript)GameObject.Find("Salamander").GetComponent(typeof(CarScript));
+		}
+		// One instance is made per prefab. These instances form the whole pool, and they are
+		// reused by switching them on and off.
+		InstantiatedCrusier = (GameObject)Instantiate(Crusier, new Vector3(0f, 1f, 0f), Quaternion.Euler(0f, 0f, 0f));
+		CrusierScript = (CarPrefabScript)InstantiatedCrusier.GetComponent(typeof(CarPrefabScript));
+		InstantiatedCrusier2 = (GameObject)Instantiate(Crusier2, new Vector3(0f, 1f, 0f), Quaternion.Euler(0f, 0f, 0f));
+		Crusier2Script = (CarPrefabScript)InstantiatedCrusier2.GetComponent(typeof(CarPrefabScript));
+		InstantiatedLightning = (GameObject)Instantiate(Lightning, new Vector3(0f, 1f, 0f), Quaternion.Euler(0f, 0f, 0f));
+		LightningScript = (CarPrefabScript)InstantiatedLightning.GetComponent(typeof(CarPrefabScript));
+		InstantiatedLightning2 = (GameObject)Instantiate(Lightning2, new Vector3(0f, 1f, 0f), Quaternion.Euler(0f, 0f, 0f));
+		Lightning2Script = (CarPrefabScript)InstantiatedLightning2.GetComponent(typeof(CarPrefabScript));
+		InstantiatedLightning3 = (GameObject)Instantiate(Lightning3, new Vector3(0f, 1f, 0f), Quaternion.Euler(0f, 0f, 0f));
+		Lightning3Script = (CarPrefabScript)InstantiatedLightning3.GetComponent(typeof(CarPrefabScript));
+		InstantiatedPanther = (GameObject)Instantiate(Panther, new Vector3(0f, 1f, 0f), Quaternion.Euler(0f, 0f, 0f));
+		PantherScript = (CarPrefabScript)InstantiatedPanther.GetComponent(typeof(CarPrefabScript));
+		InstantiatedRaptor = (GameObject)Instantiate(Raptor, new Vector3(0f, 1f, 0f), Quaternion.Euler(0f, 0f, 0f));
+		RaptorScript = (CarPrefabScript)InstantiatedRaptor.GetComponent(typeof(CarPrefabScript));
+		InstantiatedLimo = (GameObject)Instantiate(Limo, new Vector3(0f, 1f, 0f), Quaternion.Euler(0f, 0f, 0f));
+		LimoScript = (CarPrefabScript)InstantiatedLimo.GetComponent(typeof(CarPrefabScript));
+		InstantiatedThunderbolt = (GameObject)Instantiate(Thunderbolt, new Vector3(0f, 1f, 0f), Quaternion.Euler(0f, 0f, 0f));
+		ThunderboltScript = (CarPrefabScript)InstantiatedThunderbolt.GetComponent(typeof(CarPrefabScript));
+		ListOfCarPrefabs.Add(InstantiatedCrusier);
+		ListOfCarPrefabs.Add(InstantiatedCrusier2);
+		ListOfCarPrefabs.Add(InstantiatedLightning);
+		ListOfCarPrefabs.Add(InstantiatedLightning2);
+		ListOfCarPrefabs.Add(InstantiatedLightning3);
+		ListOfCarPrefabs.Add(InstantiatedPanther);
+		ListOfCarPrefabs.Add(InstantiatedRaptor);
+		ListOfCarPrefabs.Add(InstantiatedLimo);
+		ListOfCarPrefabs.Add(InstantiatedThunderbolt);
+		// The whole pool starts inactive, so it is available for spawning.
+		foreach (GameObject carPrefab2 in ListOfCarPrefabs) {
+			var carPrefab = (GameObject)carPrefab2;
+			carPrefab.SetActive(false);
+		}
+		// Lane x positions, by index. Update has one spawn branch per index, 0 to 2, so adding a
+		// lane needs a new branch there too.
+		ListOfLanes.Add(25.6f);
+		ListOfLanes.Add(30f);
+		ListOfLanes.Add(34.7f);
+		LaneChangingWaitingTimeMin = 1f;
+		LaneChangingWaitingTimeMax = 2f;
+		DistanceAfterComputerCarsDisappear = 20;
+		ActivationDistance = 40;
+		PassingCloseDistance = 2.5f;
+	}
+
+	public virtual void Update()
+	{
+		float num = 2.5f;
+		bool flag = true;
+		// Score bands set spacing, spawn interval and the player's MaxSpeed. Under 5000, MaxSpeed
+		// is left as it is.
+		if (CarScriptComponent.Score < 5000)
+		{
+			MinDistanceToOtherCar = 4f;
+			ActivatingInterval = 3;
+		}
+		else if (CarScriptComponent.Score >= 5000 && CarScriptComponent.Score < 11000)
+		{
+			MinDistanceToOtherCar = 3.5f;
+			// 2.5 is cast to int and becomes 2, the same interval as the next band. Below a speed
+			// of 90 it then doubles to 4.
+			ActivatingInterval = (int)num;
+			CarScriptComponent.MaxSpeed = 105;
+		}
+		else if (CarScriptComponent.Score >= 11000 && CarScriptComponent.Score < 24000)
+		{
+			MinDistanceToOtherCar = 3f;
+			ActivatingInterval = 2;
+			CarScriptComponent.MaxSpeed = 105;
+		}
+		else
+		{
+			MinDistanceToOtherCar = 3f;
+			ActivatingInterval = 1;
+			CarScriptComponent.MaxSpeed = 110;
+		}
+		// Below a speed of 90, the gap and the interval are doubled. At a score under 5000 this
+		// gives a gap of 8 and an interval of 6 seconds.
+		if (CarScriptComponent.CurrentSpeed < 90f)
+		{
+			MinDistanceToOtherCar *= 2f;
+			ActivatingInterval *= 2;
+		}
+		// The inactive list is rebuilt every frame from the activity state of the pool.
+		ListOfNotActiveCarPrefabs.Clear();
+		foreach (GameObject carPrefab2 in ListOfCarPrefabs)
+		{
+			var carPrefab = (GameObject)carPrefab2;
+			if (!carPrefab.activeInHierarchy)
+			{
+				ListOfNotActiveCarPrefabs.Add(carPrefab);
+			}
+		}
+		int num35;
+		CarPrefabScript carPrefabScript;
+		GameObject gameObject2;
+		// Spawning happens only on level 0, and only once more than ActivatingInterval seconds
+		// have passed since the last attempt. The timer restarts at the next line even if the
+		// chosen car is then switched off again for being too close to another.
+		if (CarScriptComponent.Level == 0 && !(Time.time - PreviousTimePointWhenInstantiated <= (float)ActivatingInterval))
+		{
+			num35 = 0;
+			if (ListOfNotActiveCarPrefabs.Count != num35)
+			{
+				PreviousTimePointWhenInstantiated = Time.time;
+				// The pick comes only from inactive cars. There are exactly nine instances, so at
+				// most nine cars are on the road at once.
+				RandomIndex = UnityEngine.Random.Range(0, ListOfNotActiveCarPrefabs.Count);
+				ChosenCarPrefab = ListOfNotActiveCarPrefabs[RandomIndex];
+				ChosenCarPrefab.SetActive(true);
+				ChosenLaneIndex = UnityEngine.Random.Range(0, ListOfLanes.Count);
+				carPrefabScript = (CarPrefabScript)ChosenCarPrefab.gameObject.GetComponent("CarPrefabScript");
+				carPrefabScript.LaneIndex = ChosenLaneIndex;
+				carPrefabScript.ChosenForLaneChanging = false;
+				carPrefabScript.SetLeftOrRight = false;
+				// About one spawned car in three is marked for a lane change after a random wait
+				// of 1 to 2 seconds.
+				float num36 = UnityEngine.Random.value;
+				if (num36 < 0.333f)
+				{
+					carPrefabScript.ChosenForLaneChanging = true;
+					carPrefabScript.LaneChangingWaitingTime = UnityEngine.Random.Range(LaneChangingWaitingTimeMin, LaneChangingWaitingTimeMax);
+					carPrefabScript.LaneChangingWaitingStartTime = Time.time;
+				}
+				// This list is rebuilt after the chosen car was switched on, so it also holds the
+				// chosen car, still at its old position.
+				ListOfActiveCarPrefabs.Clear();
+				foreach (GameObject carPrefab in ListOfCarPrefabs)
+				{
+					gameObject2 = (GameObject)carPrefab;
+					if (gameObject2.activeInHierarchy == flag)
+					{
+						ListOfActiveCarPrefabs.Add(gameObject2);
+					}
+				}
+				Vector3 vector3 = default(Vector3);
+				if (ChosenLaneIndex == 0)
+				{
+					// Lane x is jittered by a factor per lane. For lane 0 the factor is 1.015 to
+					// 1.02, so 25.6 becomes about 25.98 to 26.11. New cars appear
+					// ActivationDistance (40) units ahead of the player in z, at height 0.1.
+					float num2 = (float)ListOfLanes[ChosenLaneIndex] * UnityEngine.Random.Range(1.015f, 1.02f);
+					float num3 = 0.1f;
+					Vector3 vector = CarScriptGameObject.transform.position;
+					vector3 = new Vector3(num2, num3, vector.z + (float)ActivationDistance);
+					foreach (GameObject gameObject in ListOfActiveCarPrefabs) {
+						var gameObject1 = (GameObject)gameObject;
+						// If any active car is closer than MinDistanceToOtherCar to the spawn
+						// point, the chosen car goes back to inactive. The position below is still
+						// written, so it is used the next time the car is picked.
+						if (!(Vector3.Magnitude(vector3 - gameObject1.transform.position) >= MinDistanceToOtherCar))
+						{
+							ChosenCarPrefab.SetActive(false);
+							break;
+						}
+					}
+					ChosenCarPrefab.transform.position = vector3;
+				}
+				else if (ChosenLaneIndex == 1)
+				{
+					// For the middle lane the factor is 0.98 to 1.02, so 30 becomes 29.4 to 30.6.
+					float num4 = (float)ListOfLanes[ChosenLaneIndex] * UnityEngine.Random.Range(0.98f, 1.02f);
+					float num5 = 0.1f;
+					Vector3 vector4 = CarScriptGameObject.transform.position;
+					vector3 = new Vector3(num4, num5, vector4.z + (float)ActivationDistance);
+					foreach (GameObject gameObject in ListOfActiveCarPrefabs)
+					{
+						var gameObject1 = (GameObject)gameObject;
+						if (!(Vector3.Magnitude(vector3 - gameObject1.transform.position) >= MinDistanceToOtherCar))
+						{
+							ChosenCarPrefab.SetActive(false);
+							break;
+						}
+					}
+					ChosenCarPrefab.transform.position = vector3;
+				}
+				else if (ChosenLaneIndex == 2)
+				{
+					// For lane 2 the factor is 0.98 to 0.985, so 34.7 becomes about 34.01 to
+					// 34.18.
+					float num6 = (float)ListOfLanes[ChosenLaneIndex] * UnityEngine.Random.Range(0.98f, 0.985f);
+					float num7 = 0.1f;
+					Vector3 vector6 = CarScriptGameObject.transform.position;
+					vector3 = new Vector3(num6, num7, vector6.z + (float)ActivationDistance);
+					foreach (GameObject gameObject3 in ListOfActiveCarPrefabs)
+					{
+						var gameObject1 = (GameObject)gameObject3;
+						if (!(Vector3.Magnitude(vector3 - gameObject1.transform.position) >= MinDistanceToOtherCar))
+						{
+							ChosenCarPrefab.SetActive(false);
+							break;
+						}
+					}
+					ChosenCarPrefab.transform.position = vector3;
+				}
+			}
+		}
+		foreach (GameObject carPrefab3 in ListOfCarPrefabs)
+		{
+			gameObject2 = (GameObject)carPrefab3;
+			if (gameObject2.activeInHierarchy == flag)
+			{
+				DistanceToCar = Vector3.Magnitude(CarScriptGameObject.transform.position - gameObject2.transform.position);
+				// Cars that are behind the player and more than 20 units away are switched off,
+				// which returns them to the pool.
+				if (!(DistanceToCar <= (float)DistanceAfterComputerCarsDisappear) && !(gameObject2.transform.position.z >= CarScriptGameObject.transform.position.z))
+				{
+					gameObject2.SetActive(false);
+				}
+				else if (DistanceToCar > 50f)
+				{
+					float num30 = gameObject2.transform.position.z;
+					Vector3 vector11 = CarScriptGameObject.transform.position;
+					if (!(num30 <= vector11.z))
+					{
+						float num31 = gameObject2.transform.position.z;
+						Vector3 vector12 = CarScriptGameObject.transform.position;
+						if (num31 > vector12.z)
+						{
+							gameObject2.SetActive(false);
+						}
+					}
+				}
+			}
+		}
+		// Each car counts as overtaken once, when it is active and its z drops below the player's.
+		// While it stays active, ThisCarIsPassed blocks a second count. Once the car is inactive,
+		// the flag is cleared and Speed goes back to MaxSpeed, so a pooled car that is spawned
+		// again can be counted again. The eight blocks below repeat this rule for each car and
+		// must stay in step with it.
+		if (InstantiatedCrusier.activeInHierarchy == flag)
+		{
+			float num8 = InstantiatedCrusier.transform.position.z;
+			Vector3 vector8 = CarScriptGameObject.transform.position;
+			if (!(num8 >= vector8.z))
+			{
+				if (!CrusierScript.ThisCarIsPassed)
+				{
+					CrusierScript.ThisCarIsPassed = true;
+					CarScriptComponent.NumberOfCarsPassed = CarScriptComponent.NumberOfCarsPassed + 1;
+				}
+			}
+		}
+		else
+		{
+			CrusierScript.ThisCarIsPassed = false;
+			CrusierScript.Speed = CrusierScript.MaxSpeed;
+		}
+		if (InstantiatedCrusier2.activeInHierarchy == flag)
+		{
+			float num9 = InstantiatedCrusier2.transform.position.z;
+			Vector3 vector9 = CarScriptGameObject.transform.position;
+			if (!(num9 >= vector9.z))
+			{
+				if (!Crusier2Script.ThisCarIsPassed)
+				{
+					Crusier2Script.ThisCarIsPassed = true;
+					CarScriptComponent.NumberOfCarsPassed = CarScriptComponent.NumberOfCarsPassed + 1;
+				}
+			}
+		}
+		else
+		{
+			Crusier2Script.ThisCarIsPassed = false;
+			Crusier2Script.Speed = Crusier2Script.MaxSpeed;
+		}
+		if (InstantiatedLightning.activeInHierarchy == flag)
+		{
+			float num10 = InstantiatedLightning.transform.position.z;
+			Vector3 vector10 = CarScriptGameObject.transform.position;
+			if (!(num10 >= vector10.z))
+			{
+				if (!LightningScript.ThisCarIsPassed)
+				{
+					LightningScript.ThisCarIsPassed = true;
+					CarScriptComponent.NumberOfCarsPassed = CarScriptComponent.NumberOfCarsPassed + 1;
+				}
+			}
+		}
+		else
+		{
+			LightningScript.ThisCarIsPassed = false;
+			LightningScript.Speed = LightningScript.MaxSpeed;
+		}
+		if (InstantiatedLightning2.activeInHierarchy == flag)
+		{
+			float num11 = InstantiatedLightning2.transform.position.z;
+			Vector3 vector11 = CarScriptGameObject.transform.position;
+			if (!(num11 >= vector11.z))
+			{
+				if (!Lightning2Script.ThisCarIsPassed)
+				{
+					Lightning2Script.ThisCarIsPassed = true;
+					CarScriptComponent.NumberOfCarsPassed = CarScriptComponent.NumberOfCarsPassed + 1;
+				}
+			}
+		}
+		else
+		{
+			Lightning2Script.ThisCarIsPassed = false;
+			Lightning2Script.Speed = Lightning2Script.MaxSpeed;
+		}
+		if (InstantiatedLightning3.activeInHierarchy == flag)
+		{
+			float num12 = InstantiatedLightning3.transform.position.z;
+			Vector3 vector12 = CarScriptGameObject.transform.position;
+			if (!(num12 >= vector12.z))
+			{
+				if (!Lightning3Script.ThisCarIsPassed)
+				{
+					Lightning3Script.ThisCarIsPassed = true;
+					CarScriptComponent.NumberOfCarsPassed = CarScriptComponent.NumberOfCarsPassed + 1;
+				}
+			}
+		}
+		else
+		{
+			Lightning3Script.ThisCarIsPassed = false;
+			Lightning3Script.Speed = Lightning3Script.MaxSpeed;
+		}
+		if (InstantiatedPanther.activeInHierarchy == flag)
+		{
+			float num13 = InstantiatedPanther.transform.position.z;
+			Vector3 vector13 = CarScriptGameObject.transform.position;
+			if (!(num13 >= vector13.z))
+			{
+				if (!PantherScript.ThisCarIsPassed)
+				{
+					PantherScript.ThisCarIsPassed = true;
+					CarScriptComponent.NumberOfCarsPassed = CarScriptComponent.NumberOfCarsPassed + 1;
+				}
+			}
+		}
+		else
+		{
+			PantherScript.ThisCarIsPassed = false;
+			PantherScript.Speed = PantherScript.MaxSpeed;
+		}
+		if (InstantiatedRaptor.activeInHierarchy == flag)
+		{
+			float num14 = InstantiatedRaptor.transform.position.z;
+			Vector3 vector14 = CarScriptGameObject.transform.position;
+			if (!(num14 >= vector14.z))
+			{
+				if (!RaptorScript.ThisCarIsPassed)
+				{
+					RaptorScript.ThisCarIsPassed = true;
+					CarScriptComponent.NumberOfCarsPassed = CarScriptComponent.NumberOfCarsPassed + 1;
+				}
+			}
+		}
+		else
+		{
+			RaptorScript.ThisCarIsPassed = false;
+			RaptorScript.Speed = RaptorScript.MaxSpeed;
+		}
+		if (InstantiatedLimo.activeInHierarchy == flag)
+		{
+			float num15 = InstantiatedLimo.transform.position.z;
+			Vector3 vector15 = CarScriptGameObject.transform.position;
+			if (!(num15 >= vector15.z))
+			{
+				if (!LimoScript.ThisCarIsPassed)
+				{
+					LimoScript.ThisCarIsPassed = true;
+					CarScriptComponent.NumberOfCarsPassed = CarScriptComponent.NumberOfCarsPassed + 1;
+				}
+			}
+		}
+		else
+		{
+			LimoScript.ThisCarIsPassed = false;
+			LimoScript.Speed = LimoScript.MaxSpeed;
+		}
+		if (InstantiatedThunderbolt.activeInHierarchy == flag)
+		{
+			float num16 = InstantiatedThunderbolt.transform.position.z;
+			Vector3 vector16 = CarScriptGameObject.transform.position;
+			if (!(num16 >= vector16.z))
+			{
+				if (!ThunderboltScript.ThisCarIsPassed)
+				{
+					ThunderboltScript.ThisCarIsPassed = true;
+					CarScriptComponent.NumberOfCarsPassed = CarScriptComponent.NumberOfCarsPassed + 1;
+				}
+			}
+		}
+		else
+		{
+			ThunderboltScript.ThisCarIsPassed = false;
+			ThunderboltScript.Speed = ThunderboltScript.MaxSpeed;
+		}
+	}
+
+	public virtual void FixedUpdate()
+	{
+	}
+
+	public virtual void Main()
+	{
+	}
+}
