@@ -25,7 +25,9 @@ public class Commands
 		switch (words[0])
 		{
 			case "tap":
-				Vector2? point = words.Length == 3 ? new Vector2(Number(words[1]), Number(words[2])) : Find(string.Join(" ", words.Skip(1)));
+				Host.Frame();
+				Vector2? point = words.Length == 3 && float.TryParse(words[1], CultureInfo.InvariantCulture, out float x) && float.TryParse(words[2], CultureInfo.InvariantCulture, out float y)
+					? new Vector2(x, y) : Find(string.Join(" ", words.Skip(1)));
 				if (point == null) { output.WriteLine("nothing called " + string.Join(" ", words.Skip(1))); break; }
 				Touch touch = Host.Press(point.Value);
 				Host.Frame();
