@@ -47,7 +47,6 @@ namespace UnityEngine
 			PlayerPrefs.store.Clear();
 			Input.touchList.Clear();
 			Input.acceleration = Vector3.zero;
-			Input.axes.Clear();
 			GUI.drawn.Clear();
 			Physics.overlaps.Clear();
 			Phone.Reset();
@@ -163,7 +162,6 @@ namespace UnityEngine
 		}
 
 		public static void Release(Touch touch) { Input.touchList.Remove(touch); }
-		public static void SetAxis(string axis, float value) { Input.axes[axis] = value; }
 
 		public static IEnumerable<GameObject> Objects { get { return objects.Where(g => g.activeInHierarchy); } }
 		public static IEnumerable<GUI.Drawn> Drawn { get { return GUI.drawn; } }
@@ -227,11 +225,11 @@ namespace UnityEngine
 	public static class Input
 	{
 		internal static readonly List<Touch> touchList = new List<Touch>();
-		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		public static Touch[] touches { get { return touchList.ToArray(); } }
 		public static int touchCount { get { return touchList.Count; } }
 		public static Vector3 acceleration { get; set; }
-		public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0; }
+		// A phone has no keys or sticks.
+		public static float GetAxis(string axisName) { return 0; }
 	}
 
 	public static class Screen

@@ -20,7 +20,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 		public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
 		public override int GetHashCode() { return base.GetHashCode(); }
-		public override string ToString() { return name; }
 
 		internal Object Copy() { return (Object)MemberwiseClone(); }
 
@@ -100,7 +99,6 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
@@ -211,7 +209,6 @@ namespace UnityEngine
 		}
 
 		public Transform root { get { return parent == null ? this : parent.root; } }
-		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 		public Vector3 position
 		{
 			get { return parent == null ? localPos : parent.position + localPos; }
