@@ -35,7 +35,9 @@ public static class Program
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
-			bool more = commands.Run(line);
+			bool more = true;
+			try { more = commands.Run(line); }
+			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) { Console.WriteLine("bad command: " + line); }
 			WritePrefs(prefsFile);
 			if (!more) break;
 		}

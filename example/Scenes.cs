@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public static class Scenes
 {
-	public const float CarMass = 40, WheelRadius = 0.33f;
+	const float CarMass = 40, WheelRadius = 0.33f;
 
 	// A new launch: a clean engine, the game's static flags at their first values, the saved prefs.
 	public static void Launch(int width, int height, int seed, IDictionary<string, object> prefs = null, System.Action<string> report = null)

@@ -55,7 +55,7 @@ namespace UnityEngine
 
 		public static void RegisterLevel(string name, Action build) { levels.Add((name, build)); }
 
-		public static void LoadLevelNow(string name) { Load(levels.FindIndex(l => l.name == name)); }
+		public static void LoadLevelNow(string name) { Load(LevelIndex(name)); }
 
 		static void Load(int index)
 		{
@@ -69,9 +69,9 @@ namespace UnityEngine
 			Application.loadedLevel = index;
 			Application.loadedLevelName = levels[index].name;
 			Report("level " + levels[index].name);
+			pendingLevel = -1;
 			foreach (GameObject go in objects.Skip(first).ToList())
 				if (go.activeInHierarchy) AwakenTree(go);
-			pendingLevel = -1;
 		}
 
 		internal static int LevelIndex(string name) { return levels.FindIndex(l => l.name == name); }
@@ -99,11 +99,14 @@ namespace UnityEngine
 				object result = method.Invoke(b, args);
 				if (result is IEnumerator routine) b.StartCoroutine(routine);
 			}
-			catch (TargetInvocationException e)
-			{
-				Errors.Add(type.Name + "." + message + ": " + e.InnerException);
-				Report("error in " + type.Name + "." + message + ": " + e.InnerException.Message);
-			}
+			catch (TargetInvocationException e) { Fail(type.Name + "." + message, e.InnerException); }
+		}
+
+		// As Unity logs a script's exception and goes on with the frame.
+		static void Fail(string where, Exception e)
+		{
+			Errors.Add(where + ": " + e);
+			Report("error in " + where + ": " + e.Message);
 		}
 
 		internal static void Advance(MonoBehaviour b, Routine r)
@@ -112,8 +115,7 @@ namespace UnityEngine
 			try { more = r.body.MoveNext(); }
 			catch (Exception e)
 			{
-				Errors.Add(b.GetType().Name + " coroutine: " + e);
-				Report("error in " + b.GetType().Name + " coroutine: " + e.Message);
+				Fail(b.GetType().Name + " coroutine", e);
 				more = false;
 			}
 			if (!more) { b.routines.Remove(r); return; }

@@ -26,7 +26,7 @@ namespace UnityEngine
 		// Clones the object tree; every field that points into the original is pointed at the copy.
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			GameObject source = original as GameObject ?? ((Component)original).gameObject;
+			var source = (GameObject)original;
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject copy = source.CloneTree(map);
 			foreach (object clone in map.Values.ToList())
@@ -37,7 +37,7 @@ namespace UnityEngine
 			copy.transform.rotation = rotation;
 			if (copy.activeInHierarchy && !Host.building)
 				Host.AwakenTree(copy);
-			return original is GameObject ? copy : (Object)map[original];
+			return copy;
 		}
 
 		static void Remap(object clone, Dictionary<object, object> map)
@@ -50,7 +50,7 @@ namespace UnityEngine
 						continue;
 					if (map.TryGetValue(value, out object mapped))
 						field.SetValue(clone, mapped);
-					else if (value is IList list && !(value is Array && field.FieldType.GetElementType().IsValueType))
+					else if (value is IList list && !(value is Array && value.GetType().GetElementType().IsValueType))
 					{
 						IList copy = value is Array array ? (IList)array.Clone() : (IList)Activator.CreateInstance(value.GetType());
 						for (int i = 0; i < list.Count; i++)
@@ -67,17 +67,11 @@ namespace UnityEngine
 		{
 			if (obj is GameObject go)
 				go.DestroyTree();
-			else if (obj is Component c)
-			{
-				c.gameObject.components.Remove(c);
-				c.destroyed = true;
-			}
 		}
 
 		public static void DontDestroyOnLoad(Object target)
 		{
-			GameObject go = target as GameObject ?? ((Component)target).gameObject;
-			go.transform.root.gameObject.keepOnLoad = true;
+			((GameObject)target).transform.root.gameObject.keepOnLoad = true;
 		}
 	}
 
@@ -137,9 +131,8 @@ namespace UnityEngine
 			{
 				Component cc = (Component)c.Copy();
 				map[c] = cc;
-				if (c is MonoBehaviour mb)
+				if (cc is MonoBehaviour mc)
 				{
-					var mc = (MonoBehaviour)cc;
 					mc.awoken = mc.started = false;
 					mc.routines = new List<Host.Routine>();
 				}
