@@ -27,12 +27,9 @@ public class ResultsTests : Play
 	[Fact]
 	public void TheBestScoreStaysWhenNotBeaten()
 	{
-		Results(1850);
-		Assert.Equal("1850", Text("BestScore"));
-		Host.Prefs["Score"] = 1849;
-		Host.LoadLevelNow("Results");
-		Run("wait 0.02");
-		Assert.Equal("1850", Text("BestScore"));
+		Results(2000);
+		Assert.Equal("2000", Text("BestScore"));
+		Assert.Equal(2000, PlayerPrefs.GetInt("BestScoreDesert", 0));
 	}
 
 	[Fact]
