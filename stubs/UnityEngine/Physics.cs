@@ -74,6 +74,8 @@ namespace UnityEngine
 			return new[] { go }.Concat(go.transform.children.SelectMany(c => Tree(c.gameObject)));
 		}
 
+		static IEnumerable<BoxCollider> Boxes() { return Host.Objects.Select(g => g.GetComponent<BoxCollider>()).Where(c => c != null); }
+
 		static Rigidbody Body(Collider c)
 		{
 			for (Transform t = c.transform; t != null; t = t.parent)
@@ -101,7 +103,7 @@ namespace UnityEngine
 				body.position = body.position + body.velocity * dt;
 			}
 
-			List<BoxCollider> boxes = Host.Objects.Select(g => g.GetComponent<BoxCollider>()).Where(c => c != null).ToList();
+			List<BoxCollider> boxes = Boxes().ToList();
 			var now = new HashSet<(BoxCollider, BoxCollider)>();
 			for (int i = 0; i < boxes.Count; i++)
 				for (int j = i + 1; j < boxes.Count; j++)
@@ -135,7 +137,7 @@ namespace UnityEngine
 			hitInfo = new RaycastHit();
 			Vector3 d = direction / direction.magnitude;
 			float[] o = { origin.x, origin.y, origin.z }, dir = { d.x, d.y, d.z };
-			foreach (BoxCollider box in Host.Objects.Select(g => g.GetComponent<BoxCollider>()).Where(c => c != null))
+			foreach (BoxCollider box in Boxes())
 			{
 				Vector3 min = box.bounds.min, max = box.bounds.max;
 				float[] lo = { min.x, min.y, min.z }, hi = { max.x, max.y, max.z };
