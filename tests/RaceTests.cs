@@ -203,7 +203,9 @@ public class RaceTests : Play
 	{
 		CarScript car = Race();
 		NoTraffic();
+		Run("wait 3");
 		CarPrefabScript hit = Place(Traffic[0], Lanes[1], 6);
+		hit.Speed = 0;
 		Run("wait 0.5");
 		Assert.True(car.Crash);
 		Assert.True(hit.Crash);
@@ -214,6 +216,7 @@ public class RaceTests : Play
 		Assert.True(Playing("CrashSound"));
 		Run("wait 1");
 		Assert.Equal(0, car.rigidbody.velocity.z);
+		Assert.Equal(0, car.NumberOfCarsPassed);
 		Run("wait 1.5");
 		Assert.Equal(car.Score, PlayerPrefs.GetInt("Score", -1));
 		Assert.Equal(car.TravelledDistance, PlayerPrefs.GetFloat("TravelledDistance", -1));
@@ -226,14 +229,16 @@ public class RaceTests : Play
 	{
 		CarScript car = Race();
 		NoTraffic();
-		CarPrefabScript slow = Place(Traffic[0], Lanes[1], 3);
+		CarPrefabScript slow = Place(Traffic[0], Lanes[1], 4.5f);
 		slow.Speed = 450;
-		Run("wait 0.1");
+		Run("wait 5");
 		Assert.False(car.Crash);
 		Assert.True(Playing("HornSound"));
-		slow.gameObject.SetActive(false);
+		Assert.True(car.transform.position.z < slow.transform.position.z);
+		Assert.Equal(0, car.NumberOfCarsPassed);
 		Run("tilt -0.2", "wait 1");
 		Assert.True(car.Crash);
+		Assert.InRange(car.transform.position.x, 25, 26);
 	}
 
 	[Theory]

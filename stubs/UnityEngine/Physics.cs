@@ -64,7 +64,8 @@ namespace UnityEngine
 	}
 
 	// No gravity, rotation or bounce. A body with wheels among its children is driven along z by their
-	// torques and loses part of its sideways speed to tyre grip each step.
+	// torques and loses part of its sideways speed to tyre grip each step; overlapping boxes stop
+	// closing on each other before the bodies move.
 	public static class Physics
 	{
 		internal static readonly HashSet<(BoxCollider, BoxCollider)> overlaps = new HashSet<(BoxCollider, BoxCollider)>();
@@ -83,48 +84,72 @@ namespace UnityEngine
 			return null;
 		}
 
-		internal static void Step()
+		static IEnumerable<(BoxCollider, Rigidbody, BoxCollider, Rigidbody)> Contacts()
 		{
-			float dt = Time.deltaTime;
-			foreach (Rigidbody body in Host.Objects.Select(g => g.rigidbody).Where(b => b != null).ToList())
-			{
-				List<WheelCollider> wheels = Tree(body.gameObject).Select(g => g.GetComponent<WheelCollider>()).Where(w => w != null).ToList();
-				if (wheels.Count > 0)
-				{
-					Vector3 v = body.velocity;
-					float radius = wheels.Average(w => w.radius), grip = wheels.Average(w => w.sidewaysFriction.stiffness);
-					float driven = v.z + wheels.Sum(w => w.motorTorque) / (radius * body.mass) * dt;
-					float braked = driven - Math.Sign(driven) * wheels.Sum(w => w.brakeTorque) / (radius * body.mass) * dt;
-					v.z = Math.Sign(braked) == Math.Sign(driven) ? braked : 0;
-					v.x -= v.x * Mathf.Min(1, grip * dt);
-					body.velocity = v;
-					foreach (WheelCollider w in wheels) w.rpm = v.z * 60 / (2 * Mathf.PI * w.radius);
-				}
-				body.position = body.position + body.velocity * dt;
-			}
-
 			List<BoxCollider> boxes = Boxes().ToList();
-			var now = new HashSet<(BoxCollider, BoxCollider)>();
 			for (int i = 0; i < boxes.Count; i++)
 				for (int j = i + 1; j < boxes.Count; j++)
 				{
 					BoxCollider a = boxes[i], b = boxes[j];
 					Rigidbody ra = Body(a), rb = Body(b);
-					if (ra == rb || !a.bounds.Intersects(b.bounds)) continue;
-					now.Add((a, b));
-					if (overlaps.Contains((a, b))) continue;
-					Touched(a, ra, b, rb);
-					Touched(b, rb, a, ra);
+					if (ra != rb && a.bounds.Intersects(b.bounds)) yield return (a, ra, b, rb);
 				}
+		}
+
+		internal static void Step()
+		{
+			float dt = Time.deltaTime;
+			List<Rigidbody> bodies = Host.Objects.Select(g => g.rigidbody).Where(b => b != null).ToList();
+			foreach (Rigidbody body in bodies)
+			{
+				List<WheelCollider> wheels = Tree(body.gameObject).Select(g => g.GetComponent<WheelCollider>()).Where(w => w != null).ToList();
+				if (wheels.Count == 0) continue;
+				Vector3 v = body.velocity;
+				float radius = wheels.Average(w => w.radius), grip = wheels.Average(w => w.sidewaysFriction.stiffness);
+				float driven = v.z + wheels.Sum(w => w.motorTorque) / (radius * body.mass) * dt;
+				float braked = driven - Math.Sign(driven) * wheels.Sum(w => w.brakeTorque) / (radius * body.mass) * dt;
+				v.z = Math.Sign(braked) == Math.Sign(driven) ? braked : 0;
+				v.x -= v.x * Mathf.Min(1, grip * dt);
+				body.velocity = v;
+				foreach (WheelCollider w in wheels) w.rpm = v.z * 60 / (2 * Mathf.PI * w.radius);
+			}
+			Dictionary<Rigidbody, Vector3> before = bodies.ToDictionary(b => b, b => b.velocity);
+			foreach (var (a, ra, b, rb) in Contacts().ToList()) StopClosing(a.bounds, ra, b.bounds, rb);
+			foreach (Rigidbody body in bodies) body.position = body.position + body.velocity * dt;
+
+			var now = new HashSet<(BoxCollider, BoxCollider)>();
+			foreach (var (a, ra, b, rb) in Contacts())
+			{
+				now.Add((a, b));
+				if (overlaps.Contains((a, b))) continue;
+				Touched(a, ra, b, rb, before);
+				Touched(b, rb, a, ra, before);
+			}
 			overlaps.Clear();
 			overlaps.UnionWith(now);
 		}
 
-		static void Touched(Collider self, Rigidbody body, Collider other, Rigidbody otherBody)
+		// On the axis the boxes overlap least, bodies closing on each other both take their
+		// mass-weighted velocity; a box with no Rigidbody holds still.
+		static void StopClosing(Bounds p, Rigidbody ra, Bounds q, Rigidbody rb)
+		{
+			int k = Enumerable.Range(0, 3).OrderBy(i => Math.Min(p.max[i], q.max[i]) - Math.Max(p.min[i], q.min[i])).First();
+			float va = ra != null ? ra.velocity[k] : 0, vb = rb != null ? rb.velocity[k] : 0;
+			if ((va - vb) * (q.center[k] - p.center[k]) <= 0) return;
+			float common = ra == null || rb == null ? 0 : (ra.mass * va + rb.mass * vb) / (ra.mass + rb.mass);
+			foreach (Rigidbody body in new[] { ra, rb }.Where(r => r != null))
+			{
+				Vector3 v = body.velocity;
+				v[k] = common;
+				body.velocity = v;
+			}
+		}
+
+		static void Touched(Collider self, Rigidbody body, Collider other, Rigidbody otherBody, Dictionary<Rigidbody, Vector3> before)
 		{
 			var collision = new Collision {
 				collider = other, rigidbody = otherBody,
-				relativeVelocity = (body != null ? body.velocity : Vector3.zero) - (otherBody != null ? otherBody.velocity : Vector3.zero),
+				relativeVelocity = (body != null ? before[body] : Vector3.zero) - (otherBody != null ? before[otherBody] : Vector3.zero),
 			};
 			GameObject target = body != null ? body.gameObject : self.gameObject;
 			foreach (MonoBehaviour b in target.components.OfType<MonoBehaviour>().ToList())
@@ -136,20 +161,18 @@ namespace UnityEngine
 		{
 			hitInfo = new RaycastHit();
 			Vector3 d = direction / direction.magnitude;
-			float[] o = { origin.x, origin.y, origin.z }, dir = { d.x, d.y, d.z };
 			foreach (BoxCollider box in Boxes())
 			{
-				Vector3 min = box.bounds.min, max = box.bounds.max;
-				float[] lo = { min.x, min.y, min.z }, hi = { max.x, max.y, max.z };
+				Vector3 lo = box.bounds.min, hi = box.bounds.max;
 				float near = float.MinValue, far = float.MaxValue;
 				for (int k = 0; k < 3; k++)
 				{
-					if (dir[k] == 0)
+					if (d[k] == 0)
 					{
-						if (o[k] < lo[k] || o[k] > hi[k]) far = float.MinValue;
+						if (origin[k] < lo[k] || origin[k] > hi[k]) far = float.MinValue;
 						continue;
 					}
-					float t1 = (lo[k] - o[k]) / dir[k], t2 = (hi[k] - o[k]) / dir[k];
+					float t1 = (lo[k] - origin[k]) / d[k], t2 = (hi[k] - origin[k]) / d[k];
 					near = Math.Max(near, Math.Min(t1, t2));
 					far = Math.Min(far, Math.Max(t1, t2));
 				}
