@@ -119,28 +119,46 @@ public static class Scenes
 	static void SceneGame()
 	{
 		var manager = new GameObject("CarManager").AddComponent<CarManagerScript>();
-		var hud = new CarScript {
-			GUITextHeaderBestScore = Text("BestScoreHeader", "Best", 0.02f, 0.98f, 20),
-			GUITextHeaderCurrentSpeed = Text("SpeedHeader", "Speed", 0.3f, 0.98f, 20),
-			GUITextHeaderScore = Text("ScoreHeader", "Score", 0.55f, 0.98f, 20),
-			GUITextValueBestScore = Text("BestScore", "", 0.02f, 0.92f, 30),
-			GUITextValueCurrentSpeed = Text("Speed", "", 0.3f, 0.92f, 30),
-			GUITextValueScore = Text("Score", "", 0.55f, 0.92f, 30),
-			MusicOnTexture = Tex("music_on"), MusicOffTexture = Tex("music_off"),
-			SFXOnTexture = Tex("sfx_on"), SFXOffTexture = Tex("sfx_off"),
-		};
-		hud.GUITextureMusicButton = Button("MusicButton", hud.MusicOnTexture, 0.76f, 0.85f, 48);
-		hud.GUITextureSFXButton = Button("SFXButton", hud.SFXOnTexture, 0.84f, 0.85f, 48);
-		hud.GUITextureBackButton = Button("BackButton", Tex("back"), 0.92f, 0.85f, 48);
-		hud.GUITextureBrakeButton = Button("BrakeButton", Tex("brake"), 0.02f, 0.05f, 64);
-		hud.GUITextureGasButton = Button("GasButton", Tex("gas"), 0.85f, 0.05f, 64);
-		hud.GUITextureLeftButton = Button("LeftButton", Tex("left"), 0.2f, 0.05f, 64);
-		hud.GUITextureRightButton = Button("RightButton", Tex("right"), 0.3f, 0.05f, 64);
-		foreach (GUITexture pad in new[] { hud.GUITextureBrakeButton, hud.GUITextureGasButton, hud.GUITextureLeftButton, hud.GUITextureRightButton })
+		GUIText bestHeader = Text("BestScoreHeader", "Best", 0.02f, 0.98f, 20);
+		GUIText speedHeader = Text("SpeedHeader", "Speed", 0.3f, 0.98f, 20);
+		GUIText scoreHeader = Text("ScoreHeader", "Score", 0.55f, 0.98f, 20);
+		GUIText best = Text("BestScore", "", 0.02f, 0.92f, 30);
+		GUIText speed = Text("Speed", "", 0.3f, 0.92f, 30);
+		GUIText score = Text("Score", "", 0.55f, 0.92f, 30);
+		Texture musicOn = Tex("music_on"), musicOff = Tex("music_off"), sfxOn = Tex("sfx_on"), sfxOff = Tex("sfx_off");
+		GUITexture music = Button("MusicButton", musicOn, 0.76f, 0.85f, 48);
+		GUITexture sfx = Button("SFXButton", sfxOn, 0.84f, 0.85f, 48);
+		GUITexture back = Button("BackButton", Tex("back"), 0.92f, 0.85f, 48);
+		GUITexture brake = Button("BrakeButton", Tex("brake"), 0.02f, 0.05f, 64);
+		GUITexture gas = Button("GasButton", Tex("gas"), 0.85f, 0.05f, 64);
+		GUITexture left = Button("LeftButton", Tex("left"), 0.2f, 0.05f, 64);
+		GUITexture right = Button("RightButton", Tex("right"), 0.3f, 0.05f, 64);
+		foreach (GUITexture pad in new[] { brake, gas, left, right })
 			pad.gameObject.SetActive(false);
-		manager.Challenger = PlayerCar("Challenger", hud);
-		manager.Charger = PlayerCar("Charger", hud);
-		manager.Salamander = PlayerCar("Salamander", hud);
+		manager.Challenger = PlayerCar("Challenger");
+		manager.Charger = PlayerCar("Charger");
+		manager.Salamander = PlayerCar("Salamander");
+		foreach (GameObject car in new[] { manager.Challenger, manager.Charger, manager.Salamander })
+		{
+			CarScript script = car.GetComponent<CarScript>();
+			script.GUITextHeaderBestScore = bestHeader;
+			script.GUITextHeaderCurrentSpeed = speedHeader;
+			script.GUITextHeaderScore = scoreHeader;
+			script.GUITextValueBestScore = best;
+			script.GUITextValueCurrentSpeed = speed;
+			script.GUITextValueScore = score;
+			script.MusicOnTexture = musicOn;
+			script.MusicOffTexture = musicOff;
+			script.SFXOnTexture = sfxOn;
+			script.SFXOffTexture = sfxOff;
+			script.GUITextureMusicButton = music;
+			script.GUITextureSFXButton = sfx;
+			script.GUITextureBackButton = back;
+			script.GUITextureBrakeButton = brake;
+			script.GUITextureGasButton = gas;
+			script.GUITextureLeftButton = left;
+			script.GUITextureRightButton = right;
+		}
 
 		var camera = Make("Main Camera", new Vector3(30, 7, -6));
 		camera.AddComponent<UnityEngine.Camera>();
@@ -175,7 +193,7 @@ public static class Scenes
 			Make(name, new Vector3(x, 1, 49000)).AddComponent<BoxCollider>().size = new Vector3(1, 2, 100000);
 	}
 
-	static GameObject PlayerCar(string name, CarScript hud)
+	static GameObject PlayerCar(string name)
 	{
 		var car = Make(name, new Vector3(30, 1, 0));
 		var body = car.AddComponent<Rigidbody>();
@@ -183,9 +201,6 @@ public static class Scenes
 		body.constraints = RigidbodyConstraints.FreezeRotation;
 		car.AddComponent<BoxCollider>().size = new Vector3(1.8f, 1.2f, 4.2f);
 		var script = car.AddComponent<CarScript>();
-		foreach (var field in typeof(CarScript).GetFields())
-			if (typeof(Object).IsAssignableFrom(field.FieldType))
-				field.SetValue(script, field.GetValue(hud));
 		script.TireSmokesOn = true;
 		WheelCollider Wheel(string wheel, float x, float z)
 		{

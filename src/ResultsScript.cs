@@ -83,7 +83,7 @@ public class ResultsScript : MonoBehaviour
 		}
 		
 		if(GUI.Button (new Rect(((sw*0.5f)/2)-(sw*0.1f)-(sw*0.1f/3), (sh*0.4f)-(sh*0.1f*1.2f),sw*0.1f, sh*0.08f),"Rate",MySkin.button))
-			Application.OpenURL("market://details?id=com.telnevo.laneracer3d");
+			Application.OpenURL("market://details?id=com.example.laneracer3d");
 		else if (GUI.Button (new Rect(((sw*0.5f)/2)+(sw*0.1f/3), (sh*0.4f)-(sh*0.1f*1.2f),sw*0.1f, sh*0.08f),"Close",MySkin.button))
 			RatePopUpMenuCloseButtonIsClicked = true;
 		

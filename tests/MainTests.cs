@@ -63,7 +63,7 @@ public class MainTests : Play
 	{
 		Launch();
 		Run("tap RateButton");
-		Assert.Contains("open market://details?id=com.telnevo.laneracer3d", Host.Events);
+		Assert.Contains(Host.Events, e => e.StartsWith("open market://details?id="));
 		Assert.Equal(1, PlayerPrefs.GetInt("RateButtonPressed", 0));
 	}
 

@@ -41,9 +41,9 @@ public class RaceTests : Play
 		Assert.InRange(car.transform.position.x, Lanes[2] - 0.5f, Lanes[2] + 0.5f);
 		Assert.Equal(0, car.rigidbody.velocity.x, 1);
 
-		Run("wait 2", "hold 400 400", "wait 0.1");
+		Run("wait 2", "hold 400 361", "wait 0.1");
 		Assert.Equal(0, car.FrontLeftWheel.brakeTorque);
-		Run("release", "hold 400 100", "wait 0.1");
+		Run("release", "hold 400 359", "wait 0.1");
 		Assert.True(car.FrontLeftWheel.brakeTorque > 0);
 		Assert.Equal(0, car.RearLeftWheel.motorTorque);
 		Assert.Equal(Color.red, car.BackLightLeft.material.color);
@@ -116,6 +116,9 @@ public class RaceTests : Play
 		Run("wait 3");
 		Assert.False(first.activeSelf);
 		Assert.Equal(1, car.NumberOfCarsPassed);
+		Place(first, Lanes[0], 60);
+		Run("wait 0.02");
+		Assert.False(first.activeSelf);
 	}
 
 	[Fact]

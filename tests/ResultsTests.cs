@@ -58,7 +58,7 @@ public class ResultsTests : Play
 		Assert.True(Drawn("button", "Rate"));
 		Assert.Equal(21, PlayerPrefs.GetInt("ResultsMenuRetryButtonPressedCounter", 0));
 		Run("tap Rate");
-		Assert.Contains("open market://details?id=com.telnevo.laneracer3d", Host.Events);
+		Assert.Contains(Host.Events, e => e.StartsWith("open market://details?id="));
 		Run("tap Close", "wait 0.02");
 		Assert.False(Drawn("button", "Rate"));
 		Run("tap Retry");

@@ -45,6 +45,9 @@ public class SelectCarTests : Play
 		Run("tap Play", "tap Play");
 		Assert.Equal("SceneGame", Application.loadedLevelName);
 		Assert.True(Drawn("box", "loading"));
+		Run("wait 0.02", "tap BackButton");
+		Assert.Equal("SelectCar", Application.loadedLevelName);
+		Assert.True(AdMobAndroid.isInterstitalReady());
 		Assert.Equal(1, Count("ad: interstitial displayed"));
 	}
 

@@ -8,9 +8,9 @@ public enum AdMobAdPlacement { TOP_LEFT }
 
 public static class AdMobAndroid
 {
-	public static bool BannerCreated, BannerHidden, InterstitialReady;
+	public static bool BannerCreated, InterstitialReady;
 
-	internal static void Reset() { BannerCreated = BannerHidden = InterstitialReady = false; }
+	internal static void Reset() { BannerCreated = InterstitialReady = false; }
 
 	public static void createBanner(string adUnitId, AdMobAndroidAd adSize, AdMobAdPlacement placement)
 	{
@@ -20,7 +20,6 @@ public static class AdMobAndroid
 
 	public static void hideBanner(bool shouldHide)
 	{
-		BannerHidden = shouldHide;
 		Host.Report(shouldHide ? "ad: banner hidden" : "ad: banner shown");
 	}
 

@@ -82,11 +82,11 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { MiddleLeft }
 
 	public class RectOffset
 	{
-		public int left, right, top, bottom;
+		public int left, right, top;
 	}
 
 	public class GUIStyle

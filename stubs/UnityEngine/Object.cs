@@ -160,10 +160,8 @@ namespace UnityEngine
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
-		public ParticleEmitter particleEmitter { get { return gameObject.particleEmitter; } }
 		public AudioSource audio { get { return gameObject.audio; } }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
 	}
 
 	public class Coroutine { }

@@ -5,14 +5,12 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Impulse }
+	public enum ForceMode { Impulse }
 
 	[System.Flags]
 	public enum RigidbodyConstraints
 	{
-		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112
 	}
 
 	public class Rigidbody : Component
@@ -21,7 +19,7 @@ namespace UnityEngine
 		public float mass = 1;
 		public RigidbodyConstraints constraints;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public void AddForce(Vector3 force, ForceMode mode) { velocity = velocity + force / mass * (mode == ForceMode.Impulse ? 1 : Time.deltaTime); }
+		public void AddForce(Vector3 force, ForceMode mode) { velocity = velocity + force / mass; }
 	}
 
 	public class Collider : Component
