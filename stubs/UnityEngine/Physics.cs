@@ -84,12 +84,12 @@ namespace UnityEngine
 
 		static IEnumerable<(BoxCollider, Rigidbody, BoxCollider, Rigidbody)> Contacts()
 		{
-			List<BoxCollider> boxes = Boxes().ToList();
+			var boxes = Boxes().Select(box => (box, body: Body(box))).ToList();
 			for (int i = 0; i < boxes.Count; i++)
 				for (int j = i + 1; j < boxes.Count; j++)
 				{
-					BoxCollider a = boxes[i], b = boxes[j];
-					Rigidbody ra = Body(a), rb = Body(b);
+					var (a, ra) = boxes[i];
+					var (b, rb) = boxes[j];
 					if (ra != rb && a.bounds.Intersects(b.bounds)) yield return (a, ra, b, rb);
 				}
 		}
