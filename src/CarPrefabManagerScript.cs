@@ -244,7 +244,7 @@ public class CarPrefabManagerScript : MonoBehaviour
 					carPrefabScript.LaneChangingWaitingStartTime = Time.time;
 				}
 				// This list is rebuilt after the chosen car was switched on, so it also holds the
-				// chosen car, still at its old position.
+				// chosen car, still at its old position; the distance checks below skip it.
 				ListOfActiveCarPrefabs.Clear();
 				foreach (GameObject carPrefab in ListOfCarPrefabs)
 				{
@@ -266,10 +266,10 @@ public class CarPrefabManagerScript : MonoBehaviour
 					vector3 = new Vector3(num2, num3, vector.z + (float)ActivationDistance);
 					foreach (GameObject gameObject in ListOfActiveCarPrefabs) {
 						var gameObject1 = (GameObject)gameObject;
-						// If any active car is closer than MinDistanceToOtherCar to the spawn
+						// If any other active car is closer than MinDistanceToOtherCar to the spawn
 						// point, the chosen car goes back to inactive. The position below is still
 						// written, so it is used the next time the car is picked.
-						if (!(Vector3.Magnitude(vector3 - gameObject1.transform.position) >= MinDistanceToOtherCar))
+						if (gameObject1 != ChosenCarPrefab && !(Vector3.Magnitude(vector3 - gameObject1.transform.position) >= MinDistanceToOtherCar))
 						{
 							ChosenCarPrefab.SetActive(false);
 							break;
@@ -287,7 +287,7 @@ public class CarPrefabManagerScript : MonoBehaviour
 					foreach (GameObject gameObject in ListOfActiveCarPrefabs)
 					{
 						var gameObject1 = (GameObject)gameObject;
-						if (!(Vector3.Magnitude(vector3 - gameObject1.transform.position) >= MinDistanceToOtherCar))
+						if (gameObject1 != ChosenCarPrefab && !(Vector3.Magnitude(vector3 - gameObject1.transform.position) >= MinDistanceToOtherCar))
 						{
 							ChosenCarPrefab.SetActive(false);
 							break;
@@ -306,7 +306,7 @@ public class CarPrefabManagerScript : MonoBehaviour
 					foreach (GameObject gameObject3 in ListOfActiveCarPrefabs)
 					{
 						var gameObject1 = (GameObject)gameObject3;
-						if (!(Vector3.Magnitude(vector3 - gameObject1.transform.position) >= MinDistanceToOtherCar))
+						if (gameObject1 != ChosenCarPrefab && !(Vector3.Magnitude(vector3 - gameObject1.transform.position) >= MinDistanceToOtherCar))
 						{
 							ChosenCarPrefab.SetActive(false);
 							break;

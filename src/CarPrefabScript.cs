@@ -96,11 +96,11 @@ public class CarPrefabScript : MonoBehaviour{
 		//If car is in front - change color
 		if(Physics.Raycast(TransformThis.position + new Vector3(0, YOffset, 0) + fwd * 0 + new Vector3(-XOffset, 0, 0) , fwd, out hit, Turvavali)){
 			CarInFront1 = true;
-			if(hit.rigidbody.velocity.z != null){//if there is a car
+			if(hit.rigidbody != null){//if there is a car
 				// The car brakes if it is faster than the car ahead or closer than 2 units,
 				// whatever the speeds. BrakingPower 0.995 per frame gives about 0.995^60 ≈ 0.74 of
 				// the speed after 60 frames, so braking depends on frame rate.
-				if(Speed > hit.rigidbody.velocity.z || hit.distance < 2){
+				if(RigidbodyThis.velocity.z > hit.rigidbody.velocity.z || hit.distance < 2){
 				Speed *= BrakingPower;
 					if(!BrakingColorSet){
 					BackLightLeft.material.SetColor ("_Color", Color.red);
@@ -125,8 +125,8 @@ public class CarPrefabScript : MonoBehaviour{
 		//If car is in front - change color
 		if(Physics.Raycast(TransformThis.position + new Vector3(0, YOffset, 0) + fwd * 0 + new Vector3(XOffset, 0, 0) , fwd, out hit, Turvavali)){
 			CarInFront2 = true;
-			if(hit.rigidbody.velocity.z != null){//if there is a car
-				if(Speed > hit.rigidbody.velocity.z || hit.distance < 2){
+			if(hit.rigidbody != null){//if there is a car
+				if(RigidbodyThis.velocity.z > hit.rigidbody.velocity.z || hit.distance < 2){
 				Speed *= BrakingPower;
 					if(!BrakingColorSet){
 					BackLightLeft.material.SetColor ("_Color", Color.red);

@@ -330,7 +330,7 @@ public class CarScript : MonoBehaviour
 					}
 				}
 				
-				else GUITextureMusicButtonStillPressed = false;
+				else if(Input.touchCount == 1) GUITextureMusicButtonStillPressed = false;
 	
 			
 		
@@ -348,7 +348,7 @@ public class CarScript : MonoBehaviour
 					}
 				}
 				
-				else GUITextureSFXButtonStillPressed = false;
+				else if(Input.touchCount == 1) GUITextureSFXButtonStillPressed = false;
 				
 				// Touches are ignored for braking until a frame with no touches has been seen, so
 				// a finger still down from the previous scene does not start the run braking.
@@ -471,10 +471,12 @@ public class CarScript : MonoBehaviour
 						BrakingColorSet = true;
 					}
 					
-					// These emitters are only assigned when TireSmokesOn is set, so this line
-					// depends on that flag being on.
-					FLBrakePE.emit = false;
-					FRBrakePE.emit = false;
+					// These emitters are only assigned when TireSmokesOn is set.
+					if(TireSmokesOn)
+					{
+						FLBrakePE.emit = false;
+						FRBrakePE.emit = false;
+					}
 
 					StartCoroutine(EndGame());
 				}	
@@ -646,8 +648,11 @@ public class CarScript : MonoBehaviour
 						BrakingColorSet = true;
 					}
 					
-					FLBrakePE.emit = false;
-					FRBrakePE.emit = false;
+					if(TireSmokesOn)
+					{
+						FLBrakePE.emit = false;
+						FRBrakePE.emit = false;
+					}
 
 					StartCoroutine(EndGame());
 				}	
@@ -856,7 +861,7 @@ public class CarScript : MonoBehaviour
 					ChangeGUITextureMusicButton();
 				}
 			}
-			else GUITextureMusicButtonStillPressed = false;
+			else if(Input.touchCount == 1) GUITextureMusicButtonStillPressed = false;
 
 			//back button
 			if(GUITextureBackButton.HitTest(TouchObject.position))
@@ -872,7 +877,7 @@ public class CarScript : MonoBehaviour
 				}
 			}
 			
-			else GUITextureSFXButtonStillPressed = false;
+			else if(Input.touchCount == 1) GUITextureSFXButtonStillPressed = false;
 
 			// Any touch brakes in this method; it has no first-frame guard and no screen-height
 			// limit.

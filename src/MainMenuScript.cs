@@ -13,6 +13,7 @@ public class MainMenuScript : MonoBehaviour {
 	private Color MenuFontColor;
 
 	public GUITexture GUITextureRateButton;
+	private bool GUITextureRateButtonStillPressed=false;
 	
 	public JukeBoxScript JukeBox;
 	public GUITexture GUITextureMusicButton;
@@ -182,11 +183,16 @@ public class MainMenuScript : MonoBehaviour {
 		
 		bool NoAandroidOrIosDetectionsWork=false; 
 		
+		    AndroidJavaObject telephonyManager = null;
+		    try{
 			AndroidJavaClass jc= new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		    AndroidJavaObject currentActivity= jc.GetStatic<AndroidJavaObject>("currentActivity");
 		    AndroidJavaClass contextClass = new AndroidJavaClass("android.content.Context");
 		    string Context_TELEPHONY_SERVICE = contextClass.GetStatic<string>("TELEPHONY_SERVICE");
-		    AndroidJavaObject telephonyManager = currentActivity.Call<AndroidJavaObject>("getSystemService", Context_TELEPHONY_SERVICE);
+		    telephonyManager = currentActivity.Call<AndroidJavaObject>("getSystemService", Context_TELEPHONY_SERVICE);
+		    }catch (System.Exception){
+			   NoAandroidOrIosDetectionsWork=true;
+		    }
 		    
 		    
 		    // First check: SIM country; any match returns true straight away.
@@ -233,10 +239,15 @@ public class MainMenuScript : MonoBehaviour {
 		
 		
 		    //Last chance to detect Europe
+		    string tzname = "";
+		    try{
 		    AndroidJavaClass TimeZoneClass = new AndroidJavaClass("java.util.TimeZone");       //get default timezone
 		    AndroidJavaObject TimeZone_current = TimeZoneClass.CallStatic<AndroidJavaObject>("getDefault");
-		    string tzname = TimeZone_current.Call<string>("getID");
+		    tzname = TimeZone_current.Call<string>("getID");
 		    tzname = tzname.ToLower();
+		    }catch (System.Exception){
+		       NoAandroidOrIosDetectionsWork=true;
+		    }
 		    try{
 		         // Ids shorter than 10 characters count as a failed detection and lead to showing
 		         // the notice.
@@ -315,7 +326,7 @@ public class MainMenuScript : MonoBehaviour {
 	public virtual void Update () {
 		foreach (Touch touch in Input.touches) 
 		{
-			// A touch that leaves a button clears its pressed flag, so the next touch on it fires
+			// A single touch off a button clears its pressed flag, so the next touch on it fires
 			// again.
 			if(GUITextPlayButton.HitTest(touch.position))
 			{
@@ -327,7 +338,7 @@ public class MainMenuScript : MonoBehaviour {
 					BlinkPlayButtonGUIText();
 				}
 			}
-			else
+			else if(Input.touchCount==1)
 				GUITextPlayButtonStillPressed=false;
 				
 			if(GUITextCreditsButton.HitTest(touch.position))
@@ -338,7 +349,7 @@ public class MainMenuScript : MonoBehaviour {
 					BlinkCreditsButtonGUIText();
 				}
 			}
-			else
+			else if(Input.touchCount==1)
 				GUITextCreditsButtonStillPressed=false;	
 			
 			if(GUITextQuitButton.HitTest(touch.position))
@@ -349,7 +360,7 @@ public class MainMenuScript : MonoBehaviour {
 					BlinkQuitButtonGUIText();
 				}
 			}
-			else
+			else if(Input.touchCount==1)
 				GUITextQuitButtonStillPressed=false;
 			
 			if(GUITextureMusicButton.HitTest(touch.position))
@@ -360,15 +371,20 @@ public class MainMenuScript : MonoBehaviour {
 					ChangeGUITextureMusicButton();
 				}
 			}
-			else
+			else if(Input.touchCount==1)
 				GUITextureMusicButtonStillPressed=false;	
 
-			// Rate has no pressed flag, so it opens the store page on every frame it is touched.
 			if(GUITextureRateButton.HitTest(touch.position))
 			{
-				PlayerPrefs.SetInt("RateButtonPressed",1);
-				Application.OpenURL("market://details?id=com.telnevo.laneracer3d");
+				if(GUITextureRateButtonStillPressed==false)
+				{
+					GUITextureRateButtonStillPressed=true;
+					PlayerPrefs.SetInt("RateButtonPressed",1);
+					Application.OpenURL("market://details?id=com.telnevo.laneracer3d");
+				}
 			}
+			else if(Input.touchCount==1)
+				GUITextureRateButtonStillPressed=false;
 		}
 		
 		// With no touches the foreach never runs, so flags are reset here to re-arm every button.
@@ -377,6 +393,7 @@ public class MainMenuScript : MonoBehaviour {
 			GUITextPlayButtonStillPressed=false;
 			GUITextCreditsButtonStillPressed=false;
 			GUITextQuitButtonStillPressed=false;
+			GUITextureRateButtonStillPressed=false;
 		}
 	}
 

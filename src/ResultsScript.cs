@@ -130,8 +130,8 @@ public class ResultsScript : MonoBehaviour
 	
 	void Update () 
 	{
-		// The StillPressed flags make each button fire once per touch. A flag resets when that
-		// touch leaves the button or when no touches remain.
+		// The StillPressed flags make each button fire once per touch. A flag resets when the
+		// only touch is off the button or when no touches remain.
 		foreach(Touch touchObject in Input.touches)
 		{
 			//reset
@@ -144,7 +144,7 @@ public class ResultsScript : MonoBehaviour
 				}
 			}
 			
-			else
+			else if(Input.touchCount == 1)
 				GUITextButtonRetryStillPressed = false;
 			
 			//BACK
@@ -158,7 +158,7 @@ public class ResultsScript : MonoBehaviour
 				}
 			}
 			
-			else
+			else if(Input.touchCount == 1)
 				GUITextButtonBackStillPressed = false;
 			
 		}

@@ -177,7 +177,7 @@ public class SelectCarScript : MonoBehaviour
 				}
 			}
 			
-			else
+			else if(Input.touchCount == 1)
 				GUITextureButtonArrowLeftStillPressed = false;
 			
 			//RIGHT
@@ -190,7 +190,7 @@ public class SelectCarScript : MonoBehaviour
 				}
 			}
 			
-			else
+			else if(Input.touchCount == 1)
 				GUITextureButtonArrowRightStillPressed = false;
 			
 			//PLAY
@@ -203,7 +203,7 @@ public class SelectCarScript : MonoBehaviour
 				}
 			}
 			
-			else
+			else if(Input.touchCount == 1)
 				GUITextButtonPlayStillPressed = false;
 			
 			
@@ -217,7 +217,7 @@ public class SelectCarScript : MonoBehaviour
 				}
 			}
 			
-			else
+			else if(Input.touchCount == 1)
 				GUITextButtonBackStillPressed = false;
 	
 		}

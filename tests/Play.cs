@@ -36,9 +36,15 @@ public abstract class Play : IDisposable
 	protected static CarScript Car { get { return Get<CarScript>(CarManagerScript.ChosenCar); } }
 
 	// From Main through SelectCar's Play into the race with the given car.
-	protected CarScript Race(string car = "Charger", int best = 40000)
+	protected CarScript Race(string car = "Charger", int best = 40000, bool tireSmokes = true)
 	{
 		Launch(prefs: new[] { ("ChosenCar", (object)car), ("BestScoreDesert", best) });
+		Host.Reported += e =>
+		{
+			if (e != "level SceneGame") return;
+			var cars = Get<CarManagerScript>("CarManager");
+			foreach (GameObject c in new[] { cars.Challenger, cars.Charger, cars.Salamander }) c.GetComponent<CarScript>().TireSmokesOn = tireSmokes;
+		};
 		Run("tap Play", "tap Play", "wait 0.02");
 		Assert.Equal("SceneGame", Application.loadedLevelName);
 		return Car;

@@ -122,13 +122,20 @@ public class RaceTests : Play
 	}
 
 	[Fact]
-	public void TrafficBrakesBehindSlowerCarsAndChangesLaneWhenClear()
+	public void TrafficBrakesBehindSlowerCarsNotFasterOnesOrWallsAndChangesLaneWhenClear()
 	{
 		CarScript car = Race();
 		NoTraffic();
-		Place(Traffic[0], Lanes[0], 34);
+		CarPrefabScript ahead = Place(Traffic[0], Lanes[0], 34);
+		ahead.Speed = 50;
+		var wall = new GameObject("Wall");
+		wall.transform.position = ahead.transform.position + new Vector3(0, 0.5f, 5);
+		wall.AddComponent<BoxCollider>().size = new Vector3(1.8f, 1, 1);
 		CarPrefabScript behind = Place(Traffic[1], Lanes[0], 30);
 		float speed = behind.Speed;
+		Place(Traffic[3], Lanes[2], 15).Speed = 300;
+		CarPrefabScript following = Place(Traffic[4], Lanes[2], 10);
+		float followingSpeed = following.Speed;
 		CarPrefabScript changing = Place(Traffic[2], Lanes[0], 45);
 		changing.ChosenForLaneChanging = true;
 		changing.LaneChangingWaitingTime = 0.5f;
@@ -136,6 +143,8 @@ public class RaceTests : Play
 		Run("wait 0.5");
 		Assert.True(behind.Speed < speed);
 		Assert.Equal(Color.red, behind.BackLightLeft.material.color);
+		Assert.Equal(followingSpeed, following.Speed);
+		Assert.Equal(new Color(0.2f, 0, 0), following.BackLightLeft.material.color);
 		Assert.Equal(new Color(1, 0.2f, 0), changing.BackLightRight.material.color);
 		Run("wait 3.6");
 		Assert.Equal(1, changing.LaneIndex);
@@ -201,10 +210,12 @@ public class RaceTests : Play
 		Assert.Equal(new Vector3(0, 0, 300 + 15 * 200), Get<Transform>("Terrain4").position);
 	}
 
-	[Fact]
-	public void AFrontHitStopsTheCarSpinsTheOtherAndOpensResultsSixSecondsLater()
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void AFrontHitStopsTheCarSpinsTheOtherAndOpensResultsSixSecondsLater(bool tireSmokes)
 	{
-		CarScript car = Race();
+		CarScript car = Race(tireSmokes: tireSmokes);
 		NoTraffic();
 		Run("wait 3");
 		CarPrefabScript hit = Place(Traffic[0], Lanes[1], 6);

@@ -29,6 +29,8 @@ public class SelectCarTests : Play
 		Run("tap ArrowLeft");
 		Assert.Equal(20, CameraX);
 		Assert.Equal("Challenger", PlayerPrefs.GetString("ChosenCar", ""));
+		Run("wait 0.02", "hold 72 248", "wait 0.1", "tap 400 300", "wait 0.1", "release");
+		Assert.Equal(10, CameraX);
 		float before = GameObject.Find("Salamander").transform.eulerAngles.y;
 		Run("wait 1");
 		Assert.Equal(before + 25, GameObject.Find("Salamander").transform.eulerAngles.y, 1);
