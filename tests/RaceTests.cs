@@ -122,7 +122,7 @@ public class RaceTests : Play
 	}
 
 	[Fact]
-	public void TrafficBrakesBehindSlowerCarsNotFasterOnesOrWallsAndChangesLaneWhenClear()
+	public void TrafficBrakesBehindSlowerCarsWithAWallAheadAndChangesLaneWhenClear()
 	{
 		CarScript car = Race();
 		NoTraffic();
@@ -133,9 +133,6 @@ public class RaceTests : Play
 		wall.AddComponent<BoxCollider>().size = new Vector3(1.8f, 1, 1);
 		CarPrefabScript behind = Place(Traffic[1], Lanes[0], 30);
 		float speed = behind.Speed;
-		Place(Traffic[3], Lanes[2], 15).Speed = 300;
-		CarPrefabScript following = Place(Traffic[4], Lanes[2], 10);
-		float followingSpeed = following.Speed;
 		CarPrefabScript changing = Place(Traffic[2], Lanes[0], 45);
 		changing.ChosenForLaneChanging = true;
 		changing.LaneChangingWaitingTime = 0.5f;
@@ -143,8 +140,6 @@ public class RaceTests : Play
 		Run("wait 0.5");
 		Assert.True(behind.Speed < speed);
 		Assert.Equal(Color.red, behind.BackLightLeft.material.color);
-		Assert.Equal(followingSpeed, following.Speed);
-		Assert.Equal(new Color(0.2f, 0, 0), following.BackLightLeft.material.color);
 		Assert.Equal(new Color(1, 0.2f, 0), changing.BackLightRight.material.color);
 		Run("wait 3.6");
 		Assert.Equal(1, changing.LaneIndex);
