@@ -148,8 +148,7 @@ public class CarPrefabManagerScript : MonoBehaviour
 		ListOfCarPrefabs.Add(InstantiatedLimo);
 		ListOfCarPrefabs.Add(InstantiatedThunderbolt);
 		// The whole pool starts inactive, so it is available for spawning.
-		foreach (GameObject carPrefab2 in ListOfCarPrefabs) {
-			var carPrefab = (GameObject)carPrefab2;
+		foreach (GameObject carPrefab in ListOfCarPrefabs) {
 			carPrefab.SetActive(false);
 		}
 		// Lane x positions, by index. Update has one spawn branch per index, 0 to 2, so adding a
@@ -166,8 +165,6 @@ public class CarPrefabManagerScript : MonoBehaviour
 
 	public virtual void Update()
 	{
-		float num = 2.5f;
-		bool flag = true;
 		// Score bands set spacing, spawn interval and the player's MaxSpeed. Under 5000, MaxSpeed
 		// is left as it is.
 		if (CarScriptComponent.Score < 5000)
@@ -180,7 +177,7 @@ public class CarPrefabManagerScript : MonoBehaviour
 			MinDistanceToOtherCar = 3.5f;
 			// 2.5 is cast to int and becomes 2, the same interval as the next band. Below a speed
 			// of 90 it then doubles to 4.
-			ActivatingInterval = (int)num;
+			ActivatingInterval = (int)2.5f;
 			CarScriptComponent.MaxSpeed = 105;
 		}
 		else if (CarScriptComponent.Score >= 11000 && CarScriptComponent.Score < 24000)
@@ -204,24 +201,19 @@ public class CarPrefabManagerScript : MonoBehaviour
 		}
 		// The inactive list is rebuilt every frame from the activity state of the pool.
 		ListOfNotActiveCarPrefabs.Clear();
-		foreach (GameObject carPrefab2 in ListOfCarPrefabs)
+		foreach (GameObject carPrefab in ListOfCarPrefabs)
 		{
-			var carPrefab = (GameObject)carPrefab2;
 			if (!carPrefab.activeInHierarchy)
 			{
 				ListOfNotActiveCarPrefabs.Add(carPrefab);
 			}
 		}
-		int num35;
-		CarPrefabScript carPrefabScript;
-		GameObject gameObject2;
 		// Spawning happens only on level 0, and only once more than ActivatingInterval seconds
 		// have passed since the last attempt. The timer restarts at the next line even if the
 		// chosen car is then switched off again for being too close to another.
-		if (CarScriptComponent.Level == 0 && !(Time.time - PreviousTimePointWhenInstantiated <= (float)ActivatingInterval))
+		if (CarScriptComponent.Level == 0 && Time.time - PreviousTimePointWhenInstantiated > ActivatingInterval)
 		{
-			num35 = 0;
-			if (ListOfNotActiveCarPrefabs.Count != num35)
+			if (ListOfNotActiveCarPrefabs.Count != 0)
 			{
 				PreviousTimePointWhenInstantiated = Time.time;
 				// The pick comes only from inactive cars. There are exactly nine instances, so at
@@ -230,14 +222,13 @@ public class CarPrefabManagerScript : MonoBehaviour
 				ChosenCarPrefab = ListOfNotActiveCarPrefabs[RandomIndex];
 				ChosenCarPrefab.SetActive(true);
 				ChosenLaneIndex = UnityEngine.Random.Range(0, ListOfLanes.Count);
-				carPrefabScript = (CarPrefabScript)ChosenCarPrefab.gameObject.GetComponent("CarPrefabScript");
+				CarPrefabScript carPrefabScript = (CarPrefabScript)ChosenCarPrefab.GetComponent("CarPrefabScript");
 				carPrefabScript.LaneIndex = ChosenLaneIndex;
 				carPrefabScript.ChosenForLaneChanging = false;
 				carPrefabScript.SetLeftOrRight = false;
 				// About one spawned car in three is marked for a lane change after a random wait
 				// of 1 to 2 seconds.
-				float num36 = UnityEngine.Random.value;
-				if (num36 < 0.333f)
+				if (UnityEngine.Random.value < 0.333f)
 				{
 					carPrefabScript.ChosenForLaneChanging = true;
 					carPrefabScript.LaneChangingWaitingTime = UnityEngine.Random.Range(LaneChangingWaitingTimeMin, LaneChangingWaitingTimeMax);
@@ -248,99 +239,75 @@ public class CarPrefabManagerScript : MonoBehaviour
 				ListOfActiveCarPrefabs.Clear();
 				foreach (GameObject carPrefab in ListOfCarPrefabs)
 				{
-					gameObject2 = (GameObject)carPrefab;
-					if (gameObject2.activeInHierarchy == flag)
+					if (carPrefab.activeInHierarchy)
 					{
-						ListOfActiveCarPrefabs.Add(gameObject2);
+						ListOfActiveCarPrefabs.Add(carPrefab);
 					}
 				}
-				Vector3 vector3 = default(Vector3);
+				Vector3 spawnPosition;
 				if (ChosenLaneIndex == 0)
 				{
 					// Lane x is jittered by a factor per lane. For lane 0 the factor is 1.015 to
 					// 1.02, so 25.6 becomes about 25.98 to 26.11. New cars appear
 					// ActivationDistance (40) units ahead of the player in z, at height 0.1.
-					float num2 = (float)ListOfLanes[ChosenLaneIndex] * UnityEngine.Random.Range(1.015f, 1.02f);
-					float num3 = 0.1f;
-					Vector3 vector = CarScriptGameObject.transform.position;
-					vector3 = new Vector3(num2, num3, vector.z + (float)ActivationDistance);
-					foreach (GameObject gameObject in ListOfActiveCarPrefabs) {
-						var gameObject1 = (GameObject)gameObject;
+					spawnPosition = new Vector3(ListOfLanes[ChosenLaneIndex] * UnityEngine.Random.Range(1.015f, 1.02f), 0.1f, CarScriptGameObject.transform.position.z + ActivationDistance);
+					foreach (GameObject activeCar in ListOfActiveCarPrefabs) {
 						// If any other active car is closer than MinDistanceToOtherCar to the spawn
 						// point, the chosen car goes back to inactive. The position below is still
 						// written, so it is used the next time the car is picked.
-						if (gameObject1 != ChosenCarPrefab && !(Vector3.Magnitude(vector3 - gameObject1.transform.position) >= MinDistanceToOtherCar))
+						if (activeCar != ChosenCarPrefab && Vector3.Magnitude(spawnPosition - activeCar.transform.position) < MinDistanceToOtherCar)
 						{
 							ChosenCarPrefab.SetActive(false);
 							break;
 						}
 					}
-					ChosenCarPrefab.transform.position = vector3;
+					ChosenCarPrefab.transform.position = spawnPosition;
 				}
 				else if (ChosenLaneIndex == 1)
 				{
 					// For the middle lane the factor is 0.98 to 1.02, so 30 becomes 29.4 to 30.6.
-					float num4 = (float)ListOfLanes[ChosenLaneIndex] * UnityEngine.Random.Range(0.98f, 1.02f);
-					float num5 = 0.1f;
-					Vector3 vector4 = CarScriptGameObject.transform.position;
-					vector3 = new Vector3(num4, num5, vector4.z + (float)ActivationDistance);
-					foreach (GameObject gameObject in ListOfActiveCarPrefabs)
+					spawnPosition = new Vector3(ListOfLanes[ChosenLaneIndex] * UnityEngine.Random.Range(0.98f, 1.02f), 0.1f, CarScriptGameObject.transform.position.z + ActivationDistance);
+					foreach (GameObject activeCar in ListOfActiveCarPrefabs)
 					{
-						var gameObject1 = (GameObject)gameObject;
-						if (gameObject1 != ChosenCarPrefab && !(Vector3.Magnitude(vector3 - gameObject1.transform.position) >= MinDistanceToOtherCar))
+						if (activeCar != ChosenCarPrefab && Vector3.Magnitude(spawnPosition - activeCar.transform.position) < MinDistanceToOtherCar)
 						{
 							ChosenCarPrefab.SetActive(false);
 							break;
 						}
 					}
-					ChosenCarPrefab.transform.position = vector3;
+					ChosenCarPrefab.transform.position = spawnPosition;
 				}
 				else if (ChosenLaneIndex == 2)
 				{
 					// For lane 2 the factor is 0.98 to 0.985, so 34.7 becomes about 34.01 to
 					// 34.18.
-					float num6 = (float)ListOfLanes[ChosenLaneIndex] * UnityEngine.Random.Range(0.98f, 0.985f);
-					float num7 = 0.1f;
-					Vector3 vector6 = CarScriptGameObject.transform.position;
-					vector3 = new Vector3(num6, num7, vector6.z + (float)ActivationDistance);
-					foreach (GameObject gameObject3 in ListOfActiveCarPrefabs)
+					spawnPosition = new Vector3(ListOfLanes[ChosenLaneIndex] * UnityEngine.Random.Range(0.98f, 0.985f), 0.1f, CarScriptGameObject.transform.position.z + ActivationDistance);
+					foreach (GameObject activeCar in ListOfActiveCarPrefabs)
 					{
-						var gameObject1 = (GameObject)gameObject3;
-						if (gameObject1 != ChosenCarPrefab && !(Vector3.Magnitude(vector3 - gameObject1.transform.position) >= MinDistanceToOtherCar))
+						if (activeCar != ChosenCarPrefab && Vector3.Magnitude(spawnPosition - activeCar.transform.position) < MinDistanceToOtherCar)
 						{
 							ChosenCarPrefab.SetActive(false);
 							break;
 						}
 					}
-					ChosenCarPrefab.transform.position = vector3;
+					ChosenCarPrefab.transform.position = spawnPosition;
 				}
 			}
 		}
-		foreach (GameObject carPrefab3 in ListOfCarPrefabs)
+		foreach (GameObject carPrefab in ListOfCarPrefabs)
 		{
-			gameObject2 = (GameObject)carPrefab3;
-			if (gameObject2.activeInHierarchy == flag)
+			if (carPrefab.activeInHierarchy)
 			{
-				DistanceToCar = Vector3.Magnitude(CarScriptGameObject.transform.position - gameObject2.transform.position);
+				DistanceToCar = Vector3.Magnitude(CarScriptGameObject.transform.position - carPrefab.transform.position);
 				// Cars that are behind the player and more than 20 units away are switched off,
 				// which returns them to the pool.
-				if (!(DistanceToCar <= (float)DistanceAfterComputerCarsDisappear) && !(gameObject2.transform.position.z >= CarScriptGameObject.transform.position.z))
+				if (DistanceToCar > DistanceAfterComputerCarsDisappear && carPrefab.transform.position.z < CarScriptGameObject.transform.position.z)
 				{
-					gameObject2.SetActive(false);
+					carPrefab.SetActive(false);
 				}
-				else if (DistanceToCar > 50f)
+				else if (DistanceToCar > 50f && carPrefab.transform.position.z > CarScriptGameObject.transform.position.z)
 				{
-					float num30 = gameObject2.transform.position.z;
-					Vector3 vector11 = CarScriptGameObject.transform.position;
-					if (!(num30 <= vector11.z))
-					{
-						float num31 = gameObject2.transform.position.z;
-						Vector3 vector12 = CarScriptGameObject.transform.position;
-						if (num31 > vector12.z)
-						{
-							gameObject2.SetActive(false);
-						}
-					}
+					carPrefab.SetActive(false);
 				}
 			}
 		}
@@ -349,16 +316,14 @@ public class CarPrefabManagerScript : MonoBehaviour
 		// the flag is cleared and Speed goes back to MaxSpeed, so a pooled car that is spawned
 		// again can be counted again. The eight blocks below repeat this rule for each car and
 		// must stay in step with it.
-		if (InstantiatedCrusier.activeInHierarchy == flag)
+		if (InstantiatedCrusier.activeInHierarchy)
 		{
-			float num8 = InstantiatedCrusier.transform.position.z;
-			Vector3 vector8 = CarScriptGameObject.transform.position;
-			if (!(num8 >= vector8.z))
+			if (InstantiatedCrusier.transform.position.z < CarScriptGameObject.transform.position.z)
 			{
 				if (!CrusierScript.ThisCarIsPassed)
 				{
 					CrusierScript.ThisCarIsPassed = true;
-					CarScriptComponent.NumberOfCarsPassed = CarScriptComponent.NumberOfCarsPassed + 1;
+					CarScriptComponent.NumberOfCarsPassed += 1;
 				}
 			}
 		}
@@ -367,16 +332,14 @@ public class CarPrefabManagerScript : MonoBehaviour
 			CrusierScript.ThisCarIsPassed = false;
 			CrusierScript.Speed = CrusierScript.MaxSpeed;
 		}
-		if (InstantiatedCrusier2.activeInHierarchy == flag)
+		if (InstantiatedCrusier2.activeInHierarchy)
 		{
-			float num9 = InstantiatedCrusier2.transform.position.z;
-			Vector3 vector9 = CarScriptGameObject.transform.position;
-			if (!(num9 >= vector9.z))
+			if (InstantiatedCrusier2.transform.position.z < CarScriptGameObject.transform.position.z)
 			{
 				if (!Crusier2Script.ThisCarIsPassed)
 				{
 					Crusier2Script.ThisCarIsPassed = true;
-					CarScriptComponent.NumberOfCarsPassed = CarScriptComponent.NumberOfCarsPassed + 1;
+					CarScriptComponent.NumberOfCarsPassed += 1;
 				}
 			}
 		}
@@ -385,16 +348,14 @@ public class CarPrefabManagerScript : MonoBehaviour
 			Crusier2Script.ThisCarIsPassed = false;
 			Crusier2Script.Speed = Crusier2Script.MaxSpeed;
 		}
-		if (InstantiatedLightning.activeInHierarchy == flag)
+		if (InstantiatedLightning.activeInHierarchy)
 		{
-			float num10 = InstantiatedLightning.transform.position.z;
-			Vector3 vector10 = CarScriptGameObject.transform.position;
-			if (!(num10 >= vector10.z))
+			if (InstantiatedLightning.transform.position.z < CarScriptGameObject.transform.position.z)
 			{
 				if (!LightningScript.ThisCarIsPassed)
 				{
 					LightningScript.ThisCarIsPassed = true;
-					CarScriptComponent.NumberOfCarsPassed = CarScriptComponent.NumberOfCarsPassed + 1;
+					CarScriptComponent.NumberOfCarsPassed += 1;
 				}
 			}
 		}
@@ -403,16 +364,14 @@ public class CarPrefabManagerScript : MonoBehaviour
 			LightningScript.ThisCarIsPassed = false;
 			LightningScript.Speed = LightningScript.MaxSpeed;
 		}
-		if (InstantiatedLightning2.activeInHierarchy == flag)
+		if (InstantiatedLightning2.activeInHierarchy)
 		{
-			float num11 = InstantiatedLightning2.transform.position.z;
-			Vector3 vector11 = CarScriptGameObject.transform.position;
-			if (!(num11 >= vector11.z))
+			if (InstantiatedLightning2.transform.position.z < CarScriptGameObject.transform.position.z)
 			{
 				if (!Lightning2Script.ThisCarIsPassed)
 				{
 					Lightning2Script.ThisCarIsPassed = true;
-					CarScriptComponent.NumberOfCarsPassed = CarScriptComponent.NumberOfCarsPassed + 1;
+					CarScriptComponent.NumberOfCarsPassed += 1;
 				}
 			}
 		}
@@ -421,16 +380,14 @@ public class CarPrefabManagerScript : MonoBehaviour
 			Lightning2Script.ThisCarIsPassed = false;
 			Lightning2Script.Speed = Lightning2Script.MaxSpeed;
 		}
-		if (InstantiatedLightning3.activeInHierarchy == flag)
+		if (InstantiatedLightning3.activeInHierarchy)
 		{
-			float num12 = InstantiatedLightning3.transform.position.z;
-			Vector3 vector12 = CarScriptGameObject.transform.position;
-			if (!(num12 >= vector12.z))
+			if (InstantiatedLightning3.transform.position.z < CarScriptGameObject.transform.position.z)
 			{
 				if (!Lightning3Script.ThisCarIsPassed)
 				{
 					Lightning3Script.ThisCarIsPassed = true;
-					CarScriptComponent.NumberOfCarsPassed = CarScriptComponent.NumberOfCarsPassed + 1;
+					CarScriptComponent.NumberOfCarsPassed += 1;
 				}
 			}
 		}
@@ -439,16 +396,14 @@ public class CarPrefabManagerScript : MonoBehaviour
 			Lightning3Script.ThisCarIsPassed = false;
 			Lightning3Script.Speed = Lightning3Script.MaxSpeed;
 		}
-		if (InstantiatedPanther.activeInHierarchy == flag)
+		if (InstantiatedPanther.activeInHierarchy)
 		{
-			float num13 = InstantiatedPanther.transform.position.z;
-			Vector3 vector13 = CarScriptGameObject.transform.position;
-			if (!(num13 >= vector13.z))
+			if (InstantiatedPanther.transform.position.z < CarScriptGameObject.transform.position.z)
 			{
 				if (!PantherScript.ThisCarIsPassed)
 				{
 					PantherScript.ThisCarIsPassed = true;
-					CarScriptComponent.NumberOfCarsPassed = CarScriptComponent.NumberOfCarsPassed + 1;
+					CarScriptComponent.NumberOfCarsPassed += 1;
 				}
 			}
 		}
@@ -457,16 +412,14 @@ public class CarPrefabManagerScript : MonoBehaviour
 			PantherScript.ThisCarIsPassed = false;
 			PantherScript.Speed = PantherScript.MaxSpeed;
 		}
-		if (InstantiatedRaptor.activeInHierarchy == flag)
+		if (InstantiatedRaptor.activeInHierarchy)
 		{
-			float num14 = InstantiatedRaptor.transform.position.z;
-			Vector3 vector14 = CarScriptGameObject.transform.position;
-			if (!(num14 >= vector14.z))
+			if (InstantiatedRaptor.transform.position.z < CarScriptGameObject.transform.position.z)
 			{
 				if (!RaptorScript.ThisCarIsPassed)
 				{
 					RaptorScript.ThisCarIsPassed = true;
-					CarScriptComponent.NumberOfCarsPassed = CarScriptComponent.NumberOfCarsPassed + 1;
+					CarScriptComponent.NumberOfCarsPassed += 1;
 				}
 			}
 		}
@@ -475,16 +428,14 @@ public class CarPrefabManagerScript : MonoBehaviour
 			RaptorScript.ThisCarIsPassed = false;
 			RaptorScript.Speed = RaptorScript.MaxSpeed;
 		}
-		if (InstantiatedLimo.activeInHierarchy == flag)
+		if (InstantiatedLimo.activeInHierarchy)
 		{
-			float num15 = InstantiatedLimo.transform.position.z;
-			Vector3 vector15 = CarScriptGameObject.transform.position;
-			if (!(num15 >= vector15.z))
+			if (InstantiatedLimo.transform.position.z < CarScriptGameObject.transform.position.z)
 			{
 				if (!LimoScript.ThisCarIsPassed)
 				{
 					LimoScript.ThisCarIsPassed = true;
-					CarScriptComponent.NumberOfCarsPassed = CarScriptComponent.NumberOfCarsPassed + 1;
+					CarScriptComponent.NumberOfCarsPassed += 1;
 				}
 			}
 		}
@@ -493,16 +444,14 @@ public class CarPrefabManagerScript : MonoBehaviour
 			LimoScript.ThisCarIsPassed = false;
 			LimoScript.Speed = LimoScript.MaxSpeed;
 		}
-		if (InstantiatedThunderbolt.activeInHierarchy == flag)
+		if (InstantiatedThunderbolt.activeInHierarchy)
 		{
-			float num16 = InstantiatedThunderbolt.transform.position.z;
-			Vector3 vector16 = CarScriptGameObject.transform.position;
-			if (!(num16 >= vector16.z))
+			if (InstantiatedThunderbolt.transform.position.z < CarScriptGameObject.transform.position.z)
 			{
 				if (!ThunderboltScript.ThisCarIsPassed)
 				{
 					ThunderboltScript.ThisCarIsPassed = true;
-					CarScriptComponent.NumberOfCarsPassed = CarScriptComponent.NumberOfCarsPassed + 1;
+					CarScriptComponent.NumberOfCarsPassed += 1;
 				}
 			}
 		}
