@@ -148,7 +148,7 @@ public class CarScript : MonoBehaviour
 		ListOfLanes.Add(26.3f);
 		ListOfLanes.Add(30.0f);
 		ListOfLanes.Add(33.7f);
-		transform.rigidbody.transform.position = new Vector3(ListOfLanes[1],1,0);
+		transform.position = new Vector3(ListOfLanes[1],1,0);
 		
 		CameraScriptHandle = (SmoothFollowScript) Camera.main.GetComponent(typeof(SmoothFollowScript));
 		CameraScriptHandle.Target = GameObject.Find("CameraTarget").transform;
@@ -176,27 +176,23 @@ public class CarScript : MonoBehaviour
 			MaxBrakeTorque = 100;
 			SideWaysImpulseForce = 300;
 			
-			float a = 3;
 			// WheelFrictionCurve is a struct, so it must be copied, changed and assigned back for
 			// the new stiffness to take effect.
-			WheelFrictionCurve V = FrontLeftWheel.sidewaysFriction;
-			V.stiffness = a;
-			FrontLeftWheel.sidewaysFriction = V;
+			WheelFrictionCurve FrontLeftFriction = FrontLeftWheel.sidewaysFriction;
+			FrontLeftFriction.stiffness = 3;
+			FrontLeftWheel.sidewaysFriction = FrontLeftFriction;
 
-			float w = 3;
-			WheelFrictionCurve X = FrontRightWheel.sidewaysFriction;
-			X.stiffness = w;
-			FrontRightWheel.sidewaysFriction = X;
+			WheelFrictionCurve FrontRightFriction = FrontRightWheel.sidewaysFriction;
+			FrontRightFriction.stiffness = 3;
+			FrontRightWheel.sidewaysFriction = FrontRightFriction;
 			
-			float y = 3;
-			WheelFrictionCurve Z = RearLeftWheel.sidewaysFriction;
-			Z.stiffness = y;
-			RearLeftWheel.sidewaysFriction = Z;
+			WheelFrictionCurve RearLeftFriction = RearLeftWheel.sidewaysFriction;
+			RearLeftFriction.stiffness = 3;
+			RearLeftWheel.sidewaysFriction = RearLeftFriction;
 
-			float aa = 3;
-			WheelFrictionCurve AB = RearRightWheel.sidewaysFriction;
-			AB.stiffness = aa;
-			RearRightWheel.sidewaysFriction = AB;
+			WheelFrictionCurve RearRightFriction = RearRightWheel.sidewaysFriction;
+			RearRightFriction.stiffness = 3;
+			RearRightWheel.sidewaysFriction = RearRightFriction;
 		}
 		else if(CarManagerScript.ChosenCar == "Charger")
 		{
@@ -211,25 +207,21 @@ public class CarScript : MonoBehaviour
 			MaxBrakeTorque = 90;
 			SideWaysImpulseForce = 150;
 			
-			float a = 1;
-			WheelFrictionCurve V = FrontLeftWheel.sidewaysFriction;
-			V.stiffness = a;
-			FrontLeftWheel.sidewaysFriction = V;
+			WheelFrictionCurve FrontLeftFriction = FrontLeftWheel.sidewaysFriction;
+			FrontLeftFriction.stiffness = 1;
+			FrontLeftWheel.sidewaysFriction = FrontLeftFriction;
 
-			float w = 1;
-			WheelFrictionCurve X = FrontRightWheel.sidewaysFriction;
-			X.stiffness = w;
-			FrontRightWheel.sidewaysFriction = X;
+			WheelFrictionCurve FrontRightFriction = FrontRightWheel.sidewaysFriction;
+			FrontRightFriction.stiffness = 1;
+			FrontRightWheel.sidewaysFriction = FrontRightFriction;
 			
-			float y = 1;
-			WheelFrictionCurve Z = RearLeftWheel.sidewaysFriction;
-			Z.stiffness = y;
-			RearLeftWheel.sidewaysFriction = Z;
+			WheelFrictionCurve RearLeftFriction = RearLeftWheel.sidewaysFriction;
+			RearLeftFriction.stiffness = 1;
+			RearLeftWheel.sidewaysFriction = RearLeftFriction;
 
-			float aa = 1;
-			WheelFrictionCurve AB = RearRightWheel.sidewaysFriction;
-			AB.stiffness = aa;
-			RearRightWheel.sidewaysFriction = AB;
+			WheelFrictionCurve RearRightFriction = RearRightWheel.sidewaysFriction;
+			RearRightFriction.stiffness = 1;
+			RearRightWheel.sidewaysFriction = RearRightFriction;
 		}
 		else if(CarManagerScript.ChosenCar == "Salamander")
 		{
@@ -244,25 +236,21 @@ public class CarScript : MonoBehaviour
 			MaxBrakeTorque = 95;
 			SideWaysImpulseForce = 200;
 			
-			float a = 2;
-			WheelFrictionCurve V = FrontLeftWheel.sidewaysFriction;
-			V.stiffness = a;
-			FrontLeftWheel.sidewaysFriction = V;
+			WheelFrictionCurve FrontLeftFriction = FrontLeftWheel.sidewaysFriction;
+			FrontLeftFriction.stiffness = 2;
+			FrontLeftWheel.sidewaysFriction = FrontLeftFriction;
 
-			float w = 2;
-			WheelFrictionCurve X = FrontRightWheel.sidewaysFriction;
-			X.stiffness = w;
-			FrontRightWheel.sidewaysFriction = X;
+			WheelFrictionCurve FrontRightFriction = FrontRightWheel.sidewaysFriction;
+			FrontRightFriction.stiffness = 2;
+			FrontRightWheel.sidewaysFriction = FrontRightFriction;
 			
-			float y = 2;
-			WheelFrictionCurve Z = RearLeftWheel.sidewaysFriction;
-			Z.stiffness = y;
-			RearLeftWheel.sidewaysFriction = Z;
+			WheelFrictionCurve RearLeftFriction = RearLeftWheel.sidewaysFriction;
+			RearLeftFriction.stiffness = 2;
+			RearLeftWheel.sidewaysFriction = RearLeftFriction;
 
-			float aa = 2;
-			WheelFrictionCurve AB = RearRightWheel.sidewaysFriction;
-			AB.stiffness = aa;
-			RearRightWheel.sidewaysFriction = AB;
+			WheelFrictionCurve RearRightFriction = RearRightWheel.sidewaysFriction;
+			RearRightFriction.stiffness = 2;
+			RearRightWheel.sidewaysFriction = RearRightFriction;
 		}
 		
 		KaannoksenMaksimiKulma = 15;
@@ -368,7 +356,7 @@ public class CarScript : MonoBehaviour
 		
 		// Distance grows by speed times frame time over 10. Example: 100 for one second adds 10
 		// units.
-		TravelledDistance += (float) ((CurrentSpeed*Time.deltaTime/10)); 
+		TravelledDistance += CurrentSpeed*Time.deltaTime/10;
 		
 		// The speed label is rewritten only when the rounded speed changes, to avoid rebuilding
 		// text every frame.
@@ -819,8 +807,8 @@ public class CarScript : MonoBehaviour
 					if(other.collider.name != "BarrierLeft" && other.collider.name != "BarrierRight")
 					{						
 						other.collider.rigidbody.constraints = other.collider.rigidbody.constraints & (~RigidbodyConstraints.FreezeRotationY);
-						CarPrefabScript other2 = (CarPrefabScript) other.gameObject.GetComponent("CarPrefabScript");
-						other2.Crash = true;
+						CarPrefabScript OtherCarScript = (CarPrefabScript) other.gameObject.GetComponent("CarPrefabScript");
+						OtherCarScript.Crash = true;
 					}
 				}
 				else
