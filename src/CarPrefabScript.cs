@@ -38,7 +38,7 @@ public class CarPrefabScript : MonoBehaviour{
 	//Lane changing start
 	public bool ChosenForLaneChanging;//If car is going to change lanes
 	public float LaneChangingWaitingTime;//Random time between cars before initiating move to other lane
-	public float LaneChangingWaitingStartTime;//Lane waitin start time(sets in CarManagerScript)
+	public float LaneChangingWaitingStartTime;//Lane waitin start time(sets in CarPrefabManagerScript)
 	public float LaneChangingSpeed;//Lane change speed
 	public float TurningSignalSetTime;//Used with signal ON/OFF time
 	public float TurningSignalOnOrOffTime;//Signal on or off time

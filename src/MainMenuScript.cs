@@ -118,7 +118,7 @@ public class MainMenuScript : MonoBehaviour {
 		float defaultWidth=800;
 		// Font size scales with screen width from an 800 px baseline: at 1600 px wide it is 20 * 2
 		// * 0.9 = 36.
-		float wFactor=(((float)Screen.width)/defaultWidth);
+		float wFactor=Screen.width/defaultWidth;
 		SkinCookieWindow.label.alignment=TextAnchor.MiddleLeft;
 		SkinCookieWindow.label.padding.top=(int)(CookieWindowRect.width*0);
 		SkinCookieWindow.label.padding.left=(int)(CookieWindowRect.width*0.01f);
